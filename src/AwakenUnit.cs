@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using UnityEngine.SceneManagement;
 
 public class AwakenUnit : MonoBehaviour {
 	public GameObject Left;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ES2Types;
 using UnityEngine.Analytics;
 /// <summary>
 /// One record per mission. BattleInfo finds it by index and sets State to 2 when automation is

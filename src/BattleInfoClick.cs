@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using ES2Internal;
 using UnityEngine;
 
 /// <summary>

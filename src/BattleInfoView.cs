@@ -2,7 +2,6 @@ using System.CodeDom;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Fields are filled by BattleInfoClick before display; State below 2 is normal, 2 is repeat mode

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Facebook.MiniJSON;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Net.Sockets;
-using ES2Internal;
 using UnityEngine;
 
 /// <summary>

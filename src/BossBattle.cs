@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using SampleClassLibrary;
 using UnityEngine.Analytics;
 
 public class BossBattle : MonoBehaviour {

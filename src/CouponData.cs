@@ -1,0 +1,7 @@
+/// <summary>
+/// The coupon server's reply to coupon_check: the gems that the code gives.
+/// </summary>
+public class CouponData
+{
+	public int gems;
+}

@@ -1,0 +1,23 @@
+// Stand-in for the movie player plug-in (MediaPlayerCtrl): nothing is shown; a movie that plays ends
+// (OnEnd) a few frames after Play.
+using UnityEngine;
+
+public class MediaPlayerCtrl : MonoBehaviour
+{
+	public delegate void VideoEnd();
+	public event VideoEnd OnEnd;
+	public string m_strFileName;
+	public int FramesToEnd = 5;
+	int framesLeft = -1;
+
+	public void Load(string fileName) { m_strFileName = fileName; }
+	public void Play() { framesLeft = FramesToEnd; }
+	public void Stop() { framesLeft = -1; }
+
+	void Update()
+	{
+		if (framesLeft < 0 || --framesLeft > 0) return;
+		framesLeft = -1;
+		OnEnd?.Invoke();
+	}
+}
