@@ -82,6 +82,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type);
 			c.owner = this;
+			Engine.InitSerializedFields(c);
 			components.Add(c);
 			if (activeInHierarchy) Engine.Wake(c);
 			return c;
@@ -325,6 +326,27 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { pressedNext = key; }
 
+		/// <summary>The object at a path from a root object ("Root/a/b"), active or not.</summary>
+		public static GameObject FindAny(string path)
+		{
+			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			var root = roots.LastOrDefault(g => g.name == parts[0] && !g.destroyed);
+			if (root == null || parts.Length == 1) return root;
+			return root.transform.FindChild(parts[1])?.gameObject;
+		}
+
+		/// <summary>As Unity's serializer does: public string, array and list fields start empty, not null.</summary>
+		internal static void InitSerializedFields(Component c)
+		{
+			foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.GetValue(c) != null || f.IsInitOnly) continue;
+				if (f.FieldType == typeof(string)) f.SetValue(c, "");
+				else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
+		}
+
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) RunFrame(); }
 
 		public static void RunFrame()
@@ -459,7 +481,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static void FlushDestroy()
+		public static void FlushDestroy()
 		{
 			var queue = destroyQueue.ToArray();
 			destroyQueue.Clear();

@@ -1,0 +1,244 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using I2.Loc;
+
+/// <summary>
+/// Does what the editor's scenes and prefabs do: builds scene 0 (title) and, when the game asks for
+/// it, scene 1 (main), registers the prefabs for Resources.Load, hands each table loader its CSV
+/// and links the inspector fields. Objects are built with their root inactive and woken at the end,
+/// as a loaded scene wakes after all of it is in place.
+/// </summary>
+public static class GameStart
+{
+	/// <summary>Scene 0: the title, the intro, the language settings and the ads helper.</summary>
+	public static void LoadTitle()
+	{
+		Engine.SceneLoader = LoadScene;
+
+		GameObject languages = Root("I2Languages");
+		Setting setting = languages.AddComponent<Setting>();
+		setting.Source = languages.AddComponent<LanguageSource>();
+		setting.BGM = Add(languages, "BGM", typeof(AudioSource));
+		setting.SFXButton = Add(languages, "SFXButton", typeof(AudioSource));
+		setting.SFXSound = Add(languages, "SFXSound");
+
+		GameObject helper = Root("UnityAdsHelper");
+		helper.AddComponent<UnityAdsHelper>();
+		helper.AddComponent<GameAchievement>();
+
+		GameObject introRoot = Root("IntroRoot");
+		GameObject firstIntro = Add(introRoot, "FirstIntro", typeof(MediaPlayerCtrl));
+		IntroMgr intro = firstIntro.AddComponent<IntroMgr>();
+		intro.scrMedia = firstIntro.GetComponent<MediaPlayerCtrl>();
+		intro.scrMedia.Load("intro.mp4");
+		intro.View = Add(firstIntro, "View");
+		intro.Button = Add(firstIntro, "Skip", typeof(UIButton));
+		intro.GameLoading = Off(Add(firstIntro, "GameLoading"));
+
+		GameObject title = Root("StartGame");
+		StartGamePage page = title.AddComponent<StartGamePage>();
+		page.Intro = Add(title, "Intro");
+		page.loadingtxt = Off(Add(page.Intro, "Loading", typeof(UILabel)));
+		page.intogametxt = Off(Add(page.Intro, "TapToStart", typeof(UILabel)));
+		page.firstIntro = Off(firstIntro);
+		page.GameLoding = Off(Add(title, "GameLoading"));
+		page.unityhelper = helper;
+		page.ErrorPopup_kr = Off(Add(title, "ErrorPopup_kr"));
+		page.ErrorPopup_en = Off(Add(title, "ErrorPopup_en"));
+		page.loadingtxt.GetComponent<UILabel>().text = "Loading...";
+		page.intogametxt.GetComponent<UILabel>().text = "Tap to start";
+
+		languages.SetActive(true);
+		Off(helper).SetActive(false);
+		introRoot.SetActive(true);
+		title.SetActive(true);
+	}
+
+	static void LoadScene(int index)
+	{
+		if (index == 1)
+			LoadMain();
+	}
+
+	/// <summary>Scene 1: GameRoot with its managers, screens and popups.</summary>
+	static void LoadMain()
+	{
+		GameObject root = Root("GameRoot");
+		root.tag = "GameRoot";
+		root.AddComponent<AudioSource>();
+		root.AddComponent<cardtable>().tx = Table("cards.csv");
+		root.AddComponent<relicmgr>().tx = Table("relics.csv");
+		root.AddComponent<RelicValue>().tx = Table("relicenchant.csv");
+		root.AddComponent<Encyclopedia>().tx = Table("encyclopedia.csv");
+		root.AddComponent<battledata>().tx = Table("battle.csv");
+		root.AddComponent<bossdata>().tx = Table("boss.csv");
+		root.AddComponent<BossResultData>().tx = Table("bossresult.csv");
+		root.AddComponent<BossRaidMgr>();
+		gamemgr gm = root.AddComponent<gamemgr>();
+		UIManager ui = root.AddComponent<UIManager>();
+		MasterUnit master = root.AddComponent<MasterUnit>();
+		BattleMgr battle = root.AddComponent<BattleMgr>();
+
+		GameObject effectPos = Root("EffectPos");
+		EffectMgr effects = effectPos.AddComponent<EffectMgr>();
+		effects.effect = new GameObject[15];
+		for (int i = 0; i < effects.effect.Length; i++)
+			effects.effect[i] = Engine.Prefab("Effect/effect_" + i);
+
+		GameObject scale = Add(root, "RootScale");
+		GameObject top = Add(scale, "Top");
+		GameObject resources = Add(top, "Resources");
+		resources.tag = "Resources";
+		Add(resources, "Back/Gold", typeof(UILabel));
+		Add(resources, "Back/Gem", typeof(UILabel));
+		Add(resources, "Back/Ticket", typeof(UILabel));
+		gm.TicketLabel = Add(top, "TicketLabel", typeof(UILabel));
+
+		GameObject bottom = Add(scale, "Bottom");
+		foreach (string tab in new[] { "Unit", "Gemble", "Battle", "Menu", "Function" })
+			Add(bottom, tab, typeof(UIToggle));
+		gm.bottomMark = Add(bottom, "Menu/Mark");
+
+		ui.UI_Top = top;
+		ui.UI_Bottom = bottom;
+		ui.UI_Unit = Add(scale, "Unit");
+		ui.UI_Gamble = Off(Add(scale, "Gamble"));
+		ui.UI_Battle = Off(Add(scale, "Battle"));
+		ui.UI_Function = Off(Add(scale, "Function"));
+		ui.UI_Menu = Off(Add(scale, "Menu"));
+		ui.UI_Training = Off(Add(scale, "Training"));
+		ui.UI_OverTraining = Off(Add(scale, "OverTraining"));
+		ui.UI_OverCharge = Off(Add(scale, "OverCharge"));
+		ui.UI_Evolution = Off(Add(scale, "Evolution"));
+		ui.UI_Awaken = Off(Add(scale, "Awaken"));
+		ui.UI_Reborn = Off(Add(scale, "Reborn"));
+		ui.Source = GameObject.Find("I2Languages").GetComponent<LanguageSource>();
+		ui.BlackButton = Off(Add(scale, "BlackButton"));
+		ui.ButtonPanel = Off(Add(scale, "ButtonPanel"));
+		ui.HelpObj = gm.HelpObj = Off(Add(scale, "Help"));
+		gm.Etchelp = Off(Add(scale, "Etchelp"));
+
+		BuildGamble(ui.UI_Gamble, gm, ui);
+		BuildMenu(ui.UI_Menu, gm, ui);
+		BuildUnit(ui.UI_Unit, gm, master);
+		BuildBattle(ui.UI_Battle, battle);
+
+		gm.CashResult = Off(Add(scale, "CashResult"));
+		gm.GemPopup = Off(Add(scale, "GemPopup"));
+		gm.GoldLesspopup = Off(Add(scale, "GoldLesspopup"));
+
+		root.SetActive(true);
+		effectPos.SetActive(true);
+	}
+
+	static void BuildGamble(GameObject gamble, gamemgr gm, UIManager ui)
+	{
+		GameObject basic = Add(gamble, "Basic");
+		string[] sizes = { "10", "100", "1K", "10K", "100K", "1M" };
+		ui.GambleButton = new GameObject[sizes.Length];
+		for (int i = 0; i < sizes.Length; i++)
+			ui.GambleButton[i] = Add(basic, "Continue_" + sizes[i], typeof(UIButton));
+		GameObject compress = Off(Add(gamble, "Compress"));
+		for (int i = 1; i <= 5; i++)
+			Add(compress, "Compress_entity" + i, typeof(UIButton), typeof(GambleCompress));
+	}
+
+	static void BuildMenu(GameObject menu, gamemgr gm, UIManager ui)
+	{
+		gm.FreeButton = Add(menu, "FreeButton", typeof(UIButton));
+		gm.FreeButton_Label = Add(gm.FreeButton, "Label", typeof(UILabel));
+		gm.freeMark = Add(gm.FreeButton, "Mark");
+		gm.RewardButton = Add(menu, "RewardButton", typeof(UIButton));
+		gm.RewardButton_Label = Add(gm.RewardButton, "Label", typeof(UILabel));
+		gm.adsMark = Add(gm.RewardButton, "Mark");
+		ui.BuyButton = new GameObject[6];
+		for (int i = 0; i < ui.BuyButton.Length; i++)
+			ui.BuyButton[i] = Add(menu, "Buy_" + i, typeof(UIButton));
+	}
+
+	static void BuildUnit(GameObject unit, gamemgr gm, MasterUnit master)
+	{
+		GameObject unitMain = Add(unit, "UnitMain");
+		gm.UnitUI = unitMain;
+		Off(Add(unit, "Training"));
+		Off(Add(unit, "ExitPopup"));
+	}
+
+	static void BuildBattle(GameObject battlePanel, BattleMgr battle)
+	{
+		Tree(Engine.Prefab("BattleItem_", typeof(BattleInfo), typeof(BattleInfoClick), typeof(AudioSource)),
+			"Title:UILabel", "Gold:UILabel", "Time:UILabel", "Value:UILabel", "Button:UIButton", "Button/Start", "Button/Progress",
+			"Button/Run1", "Button/Run2", "Progress Bar:UISlider", "Progress Bar/Background:UISprite",
+			"Progress Bar/Background/e_glow_02", "Progress Bar/Foreground:UISprite", "Sprite", "Sprite/Auto",
+			"Sprite/Count:UILabel", "Sprite/Gold:UIButton", "Sprite/Gold/Label:UILabel", "Sprite/Gem:UIButton",
+			"Sprite/Gem/Label:UILabel");
+		battle.Tabledata = Add(battlePanel, "Battle/Scroll/Tabledata", typeof(UITable));
+		battle.AutogoldView = Off(Add(battlePanel, "AutogoldView"));
+		battle.StackgoldView = Off(Add(battlePanel, "StackgoldView"));
+		battle.BattleView = Off(Add(battlePanel, "BattleView"));
+	}
+
+	// ---- building helpers ----
+
+	static GameObject Root(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	/// <summary>The object at path under parent, made with the given components where missing.</summary>
+	static GameObject Add(GameObject parent, string path, params Type[] components)
+	{
+		Transform t = parent.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform child = t.FindChild(part);
+			if (child == null)
+			{
+				child = new GameObject(part).transform;
+				child.parent = t;
+			}
+			t = child;
+		}
+		foreach (Type type in components)
+			if (t.GetComponent(type) == null)
+				t.gameObject.AddComponent(type);
+		return t.gameObject;
+	}
+
+	/// <summary>Adds each "path:Component,Component" under parent; a leading '-' leaves it inactive.</summary>
+	static GameObject Tree(GameObject parent, params string[] specs)
+	{
+		foreach (string spec in specs)
+		{
+			string[] parts = spec.Split(':');
+			Type[] types = parts.Length > 1 ? parts[1].Split(',').Select(FindType).ToArray() : new Type[0];
+			GameObject go = Add(parent, parts[0].TrimStart('-'), types);
+			if (parts[0].StartsWith("-"))
+				go.SetActive(false);
+		}
+		return parent;
+	}
+
+	static Type FindType(string name)
+	{
+		return typeof(GameStart).Assembly.GetType(name) ?? typeof(UILabel).Assembly.GetType(name)
+			?? typeof(UILabel).Assembly.GetType("UnityEngine." + name) ?? throw new ArgumentException(name);
+	}
+
+	static GameObject Off(GameObject go)
+	{
+		go.SetActive(false);
+		return go;
+	}
+
+	static TextAsset Table(string file)
+	{
+		using (Stream s = typeof(GameStart).Assembly.GetManifestResourceStream("Data." + file))
+		using (StreamReader reader = new StreamReader(s))
+			return new TextAsset(reader.ReadToEnd()) { name = file };
+	}
+}
