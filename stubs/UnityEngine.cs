@@ -395,8 +395,13 @@ namespace UnityEngine
 			if (co.done) return;
 			co.ranThisFrame = true;
 			bool more;
-			try { more = co.routine.MoveNext(); }
-			catch (Exception e) { co.done = true; Debug.LogException(e); Finish(co); return; }
+			do
+			{
+				try { more = co.routine.MoveNext(); }
+				catch (Exception e) { co.done = true; Debug.LogException(e); Finish(co); return; }
+			}
+			// A scene load is done as it starts: the loader goes on before the new scene's Start.
+			while (more && co.routine.Current is AsyncOperation op && op.isDone);
 			if (!more) { co.done = true; Finish(co); return; }
 			object y = co.routine.Current;
 			co.waitFor = y;

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>One run of the game as the host makes it: the game server stand-in on loopback, a save
+/// folder, scene 0 loaded, then frames and handler calls.</summary>
+public class GameRun
+{
+	public static readonly GameServer Server = new GameServer();
+	public readonly string SaveDir;
+
+	public GameRun(string saveDir = null)
+	{
+		SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "cardgame-test-" + Guid.NewGuid().ToString("N"));
+		Engine.Reset();
+		Server.ClockOffset = 0;
+		WWW.ServerBase = Server.Url;
+		Application.persistentDataPath = SaveDir;
+		GameStart.LoadTitle();
+	}
+
+	/// <summary>Title, tap, intro (first run) and scene 1, until the main screen runs.</summary>
+	public GameRun ToMain()
+	{
+		Frames(250);
+		Call("StartGame", "StartGamePage", "OnClick");
+		Frames(50);
+		return this;
+	}
+
+	/// <summary>Closes this run and starts the game again on the same save.</summary>
+	public GameRun Restart() { return new GameRun(SaveDir); }
+
+	public void Frames(int n) { Engine.RunFrames(n); }
+
+	public GameObject Obj(string path) { return Engine.FindAny(path) ?? throw new ArgumentException("no object " + path); }
+
+	public T Get<T>(string path) where T : class { return Obj(path).GetComponent<T>(); }
+
+	public string Label(string path) { return Get<UILabel>(path).text; }
+
+	public gamemgr Mgr { get { return Get<gamemgr>("GameRoot"); } }
+
+	/// <summary>Calls a handler as a wired button does; a disabled button does nothing.</summary>
+	public void Call(string path, string component, string method, string argPath = null)
+	{
+		GameObject arg = argPath == null ? null : Obj(argPath);
+		UIButton button = (arg ?? Obj(path)).GetComponent<UIButton>();
+		if (button != null && !button.isEnabled) return;
+		object target = Obj(path).GetComponent(typeof(GameStart).Assembly.GetType(component));
+		var m = target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+		m.Invoke(target, arg == null ? null : new object[] { arg });
+		Engine.FlushDestroy();
+	}
+
+	public int TutorialStep { get { return ES2.Load<int>("file.es"); } }
+}
