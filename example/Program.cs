@@ -1,7 +1,8 @@
 // The console host: plays Unity's part for the game. It starts the game server stand-in on
 // 127.0.0.1, loads scene 0, then reads one command a line from standard input:
 //   frames N                          run N frames (50 frames are one second of game time)
-//   call PATH Component.Method [ARG]  call a handler as a wired button would (ARG: object path, int or string)
+//   call PATH Component.Method [ARG]  call a handler as a wired button would (ARG: object path, int or
+//                                     string; a GameObject parameter with no ARG gets null)
 //   key Escape                        press a key for the next frame
 //   show PATH                         print that object's subtree
 // Settings: GAME_SAVE_DIR (save folder), GAME_CLOCK_OFFSET (seconds added to the server's clock).
@@ -59,9 +60,9 @@ static class Program
 		UIButton button = (argObject ?? (arg == null ? target : null))?.GetComponent<UIButton>();
 		if (button != null && !button.isEnabled) { Console.WriteLine("(the button is disabled: nothing happens)"); return; }
 		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == (arg == null ? 0 : 1))
+			.Where(m => m.Name == parts[1] && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).FirstOrDefault()
 			?? throw new ArgumentException("no method " + componentMethod);
-		object[] args = arg == null ? null : new object[] { argObject != null ? argObject : int.TryParse(arg, out int n) ? n : (object)arg };
+		object[] args = method.GetParameters().Length == 0 ? null : arg == null ? new object[] { null } : new object[] { argObject != null ? argObject : int.TryParse(arg, out int n) ? n : (object)arg };
 		object result = method.Invoke(component, args);
 		if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
 		Engine.FlushDestroy();

@@ -135,14 +135,70 @@ public static class GameStart
 
 	static void BuildGamble(GameObject gamble, gamemgr gm, UIManager ui)
 	{
-		GameObject basic = Add(gamble, "Basic");
+		GambleUI gambleUI = gamble.AddComponent<GambleUI>();
+		GameObject basic = gambleUI.Basic = Add(gamble, "Basic");
 		string[] sizes = { "10", "100", "1K", "10K", "100K", "1M" };
 		ui.GambleButton = new GameObject[sizes.Length];
 		for (int i = 0; i < sizes.Length; i++)
 			ui.GambleButton[i] = Add(basic, "Continue_" + sizes[i], typeof(UIButton));
-		GameObject compress = Off(Add(gamble, "Compress"));
+		GameObject compress = gambleUI.Compress = Off(Add(gamble, "Compress"));
 		for (int i = 1; i <= 5; i++)
 			Add(compress, "Compress_entity" + i, typeof(UIButton), typeof(GambleCompress));
+		gambleUI.Menu = Add(gamble, "Menu");
+		gambleUI.BasicButton = Add(gambleUI.Menu, "BasicButton", typeof(UIToggle));
+		gambleUI.BasicButton.GetComponent<UIToggle>().value = true;
+		Add(gambleUI.Menu, "CompressButton", typeof(UIToggle));
+		gambleUI.BottomUI = ui.UI_Bottom;
+
+		GameObject view = gambleUI.Graderesult = Add(gamble, "Graderesult");
+		Graderesult result = view.AddComponent<Graderesult>();
+		gambleUI.sub_resultview = result.resultview = Add(view, "resultview");
+		gambleUI.sub_result = result.result = Off(Add(view, "result"));
+		gambleUI.sub_resultfinal = result.resultfinal = Off(Add(view, "resultfinal"));
+		result.count = Add(result.resultview, "Count", typeof(UILabel));
+		result.totalcardpoint = Add(result.resultview, "TotalPoint", typeof(UILabel));
+		result.Rank = Off(Tree(Add(result.resultview, "Rank"), "Label:UILabel"));
+		result.NextTimeText = Add(result.resultview, "NextTime", typeof(UILabel));
+		result.Effect = Off(Add(result.resultview, "Effect"));
+		result.EffectNext = Off(Add(result.resultview, "EffectNext"));
+		result.ResultButton = Add(result.resultview, "ResultButton", typeof(UIButton));
+		result.Video = Off(Add(result.resultview, "Video", typeof(MediaPlayerCtrl)));
+		result.scrMedia = result.Video.GetComponent<MediaPlayerCtrl>();
+		result.scrMedia.m_bAutoPlay = false;
+		result.Gachamachin = Tree(Add(result.resultview, "Gacha"), "Lever");
+		PressGacha press = (result.NextButton = Add(result.resultview, "NextButton", typeof(UIButton), typeof(AudioSource))).AddComponent<PressGacha>();
+		press.lever = result.Gachamachin.transform.FindChild("Lever").gameObject;
+		press.parent = view;
+		result.UnitCard = new GameObject[10];
+		result.Gachball = new GameObject[10];
+		for (int i = 0; i < 10; i++)
+		{
+			result.Gachball[i] = Add(result.resultview, "Gachball" + i);
+			result.UnitCard[i] = Tree(Add(result.resultview, "UnitCard" + i), "background/Unitimage:UITexture", "Point:UILabel",
+				"background/Star1", "background/Star2", "background/Star3", "background/Star4", "background/Star5", "background/Star6", "background/Star7");
+			result.UnitCard[i].AddComponent<OpenCard>().Point = result.UnitCard[i].transform.FindChild("Point").gameObject;
+		}
+
+		GameObject final = gm.ResultItemView = result.resultfinal;
+		ResultFinal resultFinal = final.AddComponent<ResultFinal>();
+		Tree(final, "BackButton:UIButton", "RankingButton:UIButton", "Gage:UISlider", "Gage/Left:UILabel", "Gage/Right:UILabel",
+			"Score/Point:UILabel", "BestScore/Point:UILabel", "BestRanking/Text:UILabel", "-ResultItem", "ResultItem/Sprite:UISprite",
+			"ResultItem/Name:UILabel", "-Rank", "Rank/Label:UILabel");
+		resultFinal.Grade = new GameObject[6];
+		for (int i = 0; i < 6; i++)
+			resultFinal.Grade[i] = Add(final, "Grade" + (i + 1), typeof(UILabel));
+		resultFinal.LeftCount = Add(final, "Gage/Left");
+		resultFinal.RightCount = Add(final, "Gage/Right");
+		resultFinal.Gage = Add(final, "Gage");
+		resultFinal.Point = Add(final, "Score/Point");
+		resultFinal.Score = Add(final, "Score");
+		resultFinal.RankingButton = Add(final, "RankingButton");
+		resultFinal.BestScore = Add(final, "BestScore");
+		resultFinal.BestRanking = Add(final, "BestRanking");
+		gm.RankObj = Add(final, "Rank");
+		gm.BestScore = Add(final, "BestScore/Point");
+		gm.Ratiolabel = Add(final, "BestRanking/Text");
+		Off(view);
 	}
 
 	static void BuildMenu(GameObject menu, gamemgr gm, UIManager ui)
@@ -162,6 +218,10 @@ public static class GameStart
 	{
 		GameObject unitMain = Add(unit, "UnitMain");
 		gm.UnitUI = unitMain;
+		UnitSelect select = unitMain.AddComponent<UnitSelect>();
+		select.PopupButton = Tree(Add(unitMain, "GradePopup", typeof(UIPopupList)), "Label:UILabel");
+		select.ScrollBar = Add(unitMain, "ScrollBar", typeof(UIScrollBar));
+		select.Tablecard = Add(unitMain, "Scroll/Tablecard", typeof(UITable));
 		Off(Add(unit, "Training"));
 		Off(Add(unit, "ExitPopup"));
 	}

@@ -244,7 +244,17 @@ namespace UnityEngine
 		Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition, localScale = new Vector3(1, 1, 1);
-		public Quaternion localRotation = Quaternion.identity;
+		Quaternion rotation = Quaternion.identity;
+		/// <summary>Kept normalized, as Unity does; a zero quaternion becomes the identity.</summary>
+		public Quaternion localRotation
+		{
+			get { return rotation; }
+			set
+			{
+				float n = (float)Math.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+				rotation = n < 1e-6f ? Quaternion.identity : new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n);
+			}
+		}
 
 		public Transform parent
 		{
@@ -270,7 +280,7 @@ namespace UnityEngine
 		}
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public void Rotate(Vector3 axis, float angle) { }
+		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
 		public Transform FindChild(string path)
 		{

@@ -49,7 +49,7 @@ public class GameRun
 		if (button != null && !button.isEnabled) return;
 		object target = Obj(path).GetComponent(typeof(GameStart).Assembly.GetType(component));
 		var m = target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-		m.Invoke(target, arg == null ? null : new object[] { arg });
+		m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { arg });
 		Engine.FlushDestroy();
 	}
 
