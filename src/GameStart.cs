@@ -203,15 +203,36 @@ public static class GameStart
 
 	static void BuildMenu(GameObject menu, gamemgr gm, UIManager ui)
 	{
-		gm.FreeButton = Add(menu, "FreeButton", typeof(UIButton));
+		MenuSystem system = menu.AddComponent<MenuSystem>();
+		system.defautl = Add(menu, "Default");
+		gm.FreeButton = Add(system.defautl, "FreeButton", typeof(UIButton));
 		gm.FreeButton_Label = Add(gm.FreeButton, "Label", typeof(UILabel));
 		gm.freeMark = Add(gm.FreeButton, "Mark");
-		gm.RewardButton = Add(menu, "RewardButton", typeof(UIButton));
+		gm.RewardButton = Add(system.defautl, "RewardButton", typeof(UIButton));
 		gm.RewardButton_Label = Add(gm.RewardButton, "Label", typeof(UILabel));
 		gm.adsMark = Add(gm.RewardButton, "Mark");
 		ui.BuyButton = new GameObject[6];
 		for (int i = 0; i < ui.BuyButton.Length; i++)
-			ui.BuyButton[i] = Add(menu, "Buy_" + i, typeof(UIButton));
+			ui.BuyButton[i] = Add(system.defautl, "Buy_" + i, typeof(UIButton));
+		system.Bottom = ui.UI_Bottom;
+		system.UsedPopup = Off(Add(menu, "UsedPopup"));
+		system.NonePopup = Off(Add(menu, "NonePopup"));
+		system.RewardPopup = Off(Tree(Add(menu, "RewardPopup"), "Window/Gem:UILabel"));
+
+		system.Keyboard = Off(Add(menu, "Keyboard"));
+		KeyboardPopup keyboard = system.Keyboard.AddComponent<KeyboardPopup>();
+		keyboard.Menu = menu;
+		keyboard.Text = Add(system.Keyboard, "Text", typeof(UILabel));
+		foreach (string key in "QWERTYUIOPASDFGHJKLZXCVBNM".Select(c => c.ToString()).Concat(new[] { "Backspace" }))
+			Add(system.Keyboard, "Keys/" + key, typeof(UIButton));
+
+		system.Option = Off(Add(menu, "Option"));
+		SettingView option = system.Option.AddComponent<SettingView>();
+		option.SettingObj = GameObject.Find("I2Languages");
+		option.Local = new[] { Add(system.Option, "Korean", typeof(UIButton)), Add(system.Option, "English", typeof(UIButton)) };
+		option.Bgm = Tree(Add(system.Option, "Bgm", typeof(UIButton)), "On", "Off");
+		option.Sfx = Tree(Add(system.Option, "Sfx", typeof(UIButton)), "On", "Off");
+		option.Eco = Tree(Add(system.Option, "Eco", typeof(UIButton)), "On", "Off");
 	}
 
 	static void BuildUnit(GameObject unit, gamemgr gm, MasterUnit master)

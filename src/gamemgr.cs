@@ -77,8 +77,8 @@ public class gamemgr : MonoBehaviour {
 	
 	public void ClickRewardButton() {
 		double logindelta = root.GetComponent<MasterUnit>().Getlogindelta();
-		rewarddata.RStart = (float)logindelta;
-		rewarddata.REnd = (float)logindelta + 1800d;
+		rewarddata.RStart = logindelta;
+		rewarddata.REnd = logindelta + 1800d;
 
 		// save time data
 		ObscuredPrefs.SetDouble("RewardStart", rewarddata.RStart);
@@ -95,8 +95,8 @@ public class gamemgr : MonoBehaviour {
 	public void ClickFreeButton() {
 		// update free time
 		double logindelta = root.GetComponent<MasterUnit>().Getlogindelta();
-		rewarddata.Start = (float)logindelta;
-		rewarddata.End = (float)logindelta + rewarddata.time[rewarddata.Count];	
+		rewarddata.Start = logindelta;
+		rewarddata.End = logindelta + rewarddata.time[rewarddata.Count];	
 		rewarddata.Count++;
 
 		//보상지급
@@ -111,7 +111,7 @@ public class gamemgr : MonoBehaviour {
 
 		ObscuredPrefs.SetDouble ("FreeStart", rewarddata.Start);
 		ObscuredPrefs.SetDouble ("FreeEnd", rewarddata.End);
-		ObscuredPrefs.SetDouble ("FreeCount", rewarddata.Count);
+		ObscuredPrefs.SetInt ("FreeCount", rewarddata.Count);
 		// show popup
 		GemPopup.SetActive(true);
 	}

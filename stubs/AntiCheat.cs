@@ -3,6 +3,7 @@
 // records its callback.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -99,26 +100,34 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override int GetHashCode() { return value == null ? 0 : value.GetHashCode(); }
 	}
 
-	/// <summary>Typed values kept in one JSON file in the save folder.</summary>
+	/// <summary>Typed values kept in one JSON file in the save folder: a value read as another type than
+	/// it was written gives the default, as the real store does.</summary>
 	public static class ObscuredPrefs
 	{
-		static Dictionary<string, object> values;
+		static Dictionary<string, string[]> values;
 		static string loadedFrom;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "obscuredprefs.json"); } }
-		static Dictionary<string, object> Values
+		static Dictionary<string, string[]> Values
 		{
 			get
 			{
 				if (values == null || loadedFrom != FilePath)
 				{
 					loadedFrom = FilePath;
-					values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : new Dictionary<string, object>();
+					values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : new Dictionary<string, string[]>();
 				}
 				return values;
 			}
 		}
-		static void Set(string key, object value) { Values[key] = value; File.WriteAllText(FilePath, JsonConvert.SerializeObject(values)); }
-		static T Get<T>(string key, T defaultValue) { return Values.TryGetValue(key, out var v) && v != null ? (T)Convert.ChangeType(v, typeof(T)) : defaultValue; }
+		static void Set(string key, object value)
+		{
+			Values[key] = new[] { value.GetType().Name, Convert.ToString(value, CultureInfo.InvariantCulture) };
+			File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
+		}
+		static T Get<T>(string key, T defaultValue)
+		{
+			return Values.TryGetValue(key, out var v) && v[0] == typeof(T).Name ? (T)Convert.ChangeType(v[1], typeof(T), CultureInfo.InvariantCulture) : defaultValue;
+		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
