@@ -81,6 +81,12 @@ public static class GameStart
 		MasterUnit master = root.AddComponent<MasterUnit>();
 		BattleMgr battle = root.AddComponent<BattleMgr>();
 
+		GameObject effectRoot = Root("EffectRoot");
+		foreach (string effect in new[] { "fire", "water", "earth", "wind" })
+			Off(Add(effectRoot, "e_card_" + effect + "_1"));
+		foreach (string effect in new[] { "fire", "water", "earth", "wind" })
+			Off(Add(effectRoot, "e_card_" + effect + "_2"));
+
 		GameObject effectPos = Root("EffectPos");
 		EffectMgr effects = effectPos.AddComponent<EffectMgr>();
 		effects.effect = new GameObject[15];
@@ -131,6 +137,7 @@ public static class GameStart
 
 		root.SetActive(true);
 		effectPos.SetActive(true);
+		effectRoot.SetActive(true);
 	}
 
 	static void BuildGamble(GameObject gamble, gamemgr gm, UIManager ui)
@@ -237,13 +244,64 @@ public static class GameStart
 
 	static void BuildUnit(GameObject unit, gamemgr gm, MasterUnit master)
 	{
-		GameObject unitMain = Add(unit, "UnitMain");
+		Tree(Engine.Prefab("card_unit", typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "Enchant:UILabel", "Level:UILabel",
+			"master", "-Star1", "-Star2", "-Star3", "-Star4", "-Star5", "-Star6", "-Star7");
+
+		unit.tag = "UnitRoot";
+		UnitUI unitUI = unit.AddComponent<UnitUI>();
+		master.UnitRoot = unit;
+		GameObject unitMain = unitUI.UnitMain = master.UnitMain = Add(unit, "UnitMain");
 		gm.UnitUI = unitMain;
 		UnitSelect select = unitMain.AddComponent<UnitSelect>();
 		select.PopupButton = Tree(Add(unitMain, "GradePopup", typeof(UIPopupList)), "Label:UILabel");
 		select.ScrollBar = Add(unitMain, "ScrollBar", typeof(UIScrollBar));
 		select.Tablecard = Add(unitMain, "Scroll/Tablecard", typeof(UITable));
-		Off(Add(unit, "Training"));
+		GradeLabels(unitMain);
+
+		GameObject cardMain = Tree(Add(unitMain, "card_Main"), "Unitimage:UITexture,TweenPosition", "Name:UILabel", "Theme:UILabel",
+			"Value:UILabel", "Enchant:UILabel", "-Talk", "Talk/Text:UILabel");
+		for (int i = 1; i <= 7; i++)
+			Add(cardMain, "Star" + i, typeof(UISprite));
+		MainCard mainCard = cardMain.AddComponent<MainCard>();
+		mainCard.Talk = Add(cardMain, "Talk");
+		mainCard.TalkText = Add(cardMain, "Talk/Text");
+
+		string[] progress = { "Training", "-GetGem", "GetGem/Count:UILabel", "-TrainingTime", "TrainingTime/Label:UILabel",
+			"TrainingTime/e_card_training", "-TrainingTime/tutorial", "-Master:UILabel" };
+		master.Progress = master.progressOrig = Tree(Add(unitMain, "Progress", typeof(UISlider)), progress);
+		master.progressTutorial = Tree(Add(unitMain, "ProgressTutorial", typeof(UISlider)), progress);
+		GameObject buttons = Add(unitMain, "Buttons");
+		unitUI.Enchant = Off(Add(buttons, "Enchant", typeof(UIButton)));
+		unitUI.OverEnchant = Off(Add(buttons, "OverEnchant", typeof(UIButton)));
+		unitUI.OverCharge = Off(Add(buttons, "OverCharge", typeof(UIButton)));
+		unitUI.Evolution = Off(Add(buttons, "Evolution", typeof(UIButton)));
+		unitUI.Awaken = Off(Add(buttons, "Awaken", typeof(UIButton)));
+		unitUI.Reborn = Off(Add(buttons, "Reborn", typeof(UIButton)));
+		unitUI.Master = Off(Add(buttons, "Master", typeof(UIButton)));
+		unitUI.MasterLevel = Add(buttons, "MasterLevel", typeof(UILabel));
+		unitUI.TutorialPan = Off(Add(unit, "TutorialPan"));
+		unitUI.TutorialPan2 = Off(Add(unit, "TutorialPan2"));
+		master.RewardGem = Off(Add(unit, "RewardGem"));
+		master.MaxTraining = Off(Add(unit, "MaxTraining"));
+		master.Gemlesspopup = Off(Add(unit, "Gemlesspopup"));
+		master.TrainingPopup = Off(Tree(Add(unit, "TrainingPopup"), "Window/Now:UIButton", "Window/Now/Gem:UILabel"));
+
+		GameObject training = unitUI.Training = master.Training = Off(Add(unit, "Training"));
+		TrainingTask task = training.AddComponent<TrainingTask>();
+		task.ScrollBar = Add(training, "ScrollBar", typeof(UIScrollBar));
+		task.ScrollBarTr = Add(training, "ScrollBarTr", typeof(UIScrollBar));
+		task.Tablecard = Add(training, "Scroll/Tablecard", typeof(UITable));
+		task.TableTraining = Add(training, "TableTraining");
+		GradeLabels(training);
+		for (int i = 1; i <= 9; i++)
+			Tree(Add(task.TableTraining, "TrItem_0" + i), "Texture:UITexture", "Name/Label:UILabel", "-Star1", "-Star2", "-Star3", "-Star4",
+				"-Star5", "-Star6", "-Star7", "Progress Bar:UISlider", "-Progress Bar/Time:UILabel", "Progress Bar/Default", "-Button:UIButton",
+				"Button/Label:UILabel");
+		task.RewardGem = master.RewardGem;
+		task.Gemlesspopup = master.Gemlesspopup;
+		task.MaxTraining = master.MaxTraining;
+		task.Gemtrainingpopup = master.TrainingPopup;
+		unitUI.Encyclopedia = Off(Add(unit, "Encyclopedia"));
 		Off(Add(unit, "ExitPopup"));
 	}
 
@@ -262,6 +320,13 @@ public static class GameStart
 	}
 
 	// ---- building helpers ----
+
+	/// <summary>The grade popup's entries, "1Star".."7Star", whose labels the grade handlers read.</summary>
+	static void GradeLabels(GameObject screen)
+	{
+		for (int i = 1; i <= 7; i++)
+			Add(screen, "GradePopup/Grades/" + i + "Star", typeof(UILabel)).GetComponent<UILabel>().text = i + "Star";
+	}
 
 	static GameObject Root(string name)
 	{

@@ -205,6 +205,7 @@ public class MasterUnit : MonoBehaviour {
                                             card[i].re=true;
                                         }
                                         GetComponent<gamemgr>().SaveCard();
+                                        selectcard = card[i];
                                         return;
                                     }
                                 }
@@ -309,6 +310,7 @@ public class MasterUnit : MonoBehaviour {
                                             card[i].re = true;
                                         }
                                         GetComponent<gamemgr>().SaveCard();
+                                        selectcard = card[i];
                                         return;
 
                                     }
@@ -709,10 +711,6 @@ public class MasterUnit : MonoBehaviour {
         {
             if (TrTime[i].index == selectcard.id)
             {
-                // The TrData entry is removed before the gem check, so it is dropped even when the
-                // player cannot pay and the popup shows.
-                TrTime.Remove(TrTime[i]);
-
                 for (int j = 0; j < card.Count; j++)
                 {
                     if (card[j].id == selectcard.id)
@@ -728,6 +726,9 @@ public class MasterUnit : MonoBehaviour {
                         {
                             Userinfo temp = GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().uidata;
                             temp.Gem -= gembag * 10;
+                            // The TrData entry goes only once paid, so a refused payment leaves the
+                            // training running.
+                            TrTime.Remove(TrTime[i]);
 
                             card[j].Start = 0;
                             card[j].End = 0;

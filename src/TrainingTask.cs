@@ -315,7 +315,7 @@ public class TrainingTask : MonoBehaviour
 				
 				// The slot is cleared at once, so it does not show the cancelled card during the
 				// 0.1 s before ReflashUI rebuilds every slot from saved card data.
-				TableTraining.transform.FindChild("TrItem_0" + (selectindex+1) + "/Texture").GetComponent<UISprite>().spriteName = string.Empty;
+				TableTraining.transform.FindChild("TrItem_0" + (selectindex+1) + "/Texture").GetComponent<UITexture>().mainTexture = null;
 				TableTraining.transform.FindChild("TrItem_0" + (selectindex+1) + "/Name/Label").GetComponent<UILabel>().text = string.Empty;
 				
 				TableTraining.transform.FindChild("TrItem_0" + (selectindex+1) + "/Progress Bar").GetComponent<UISlider>().value = 1f;

@@ -28,6 +28,28 @@ public class GameRun
 		return this;
 	}
 
+	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
+	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0)
+	{
+		var run = new GameRun();
+		ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(cards), "myCard.txt?tag=myCard");
+		ES2.Save(8, "file.es");
+		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":20,\"MaxTicket\":1000000,\"pickgrade\":1}", "myUserInfo.txt?tag=myUserInfo");
+		run.Frames(250);
+		run.Call("StartGame", "StartGamePage", "OnClick");
+		run.Frames(10);
+		return run;
+	}
+
+	/// <summary>A card of the game's card table, as the save keeps it.</summary>
+	public static RowCard_Copy Card(int id, int count = 1, int con = 0, bool mastered = false)
+	{
+		string csv = new StreamReader(typeof(GameStart).Assembly.GetManifestResourceStream("Data.cards.csv")).ReadToEnd();
+		string[] r = System.Array.Find(CsvParser2.Parse(csv), row => row[0] == id.ToString());
+		return new RowCard_Copy { id = id, name = r[1], gr = int.Parse(r[2]), ui = int.Parse(r[3]), theme = r[4], gen = r[5], pg = r[6],
+			att = r[7], file = r[8], EN = r[10], atk = r[13], con = con, lv = mastered ? 30 : 1, Mlv = 30, Mt = mastered, re = mastered, count = count };
+	}
+
 	/// <summary>Closes this run and starts the game again on the same save.</summary>
 	public GameRun Restart() { return new GameRun(SaveDir); }
 
