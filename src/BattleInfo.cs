@@ -191,7 +191,7 @@ public class BattleInfo : MonoBehaviour {
 				Debug.Log("Unity Analytics : "+analyticsResult);
 			} else {
 				// Reached only when the gold balance is too low.
-				GameObject.FindGameObjectWithTag("GoldLess").SetActive(true);
+				GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().GoldLesspopup.SetActive(true);
 			}
 			
 		}

@@ -129,7 +129,7 @@ public static class GameStart
 		BuildGamble(ui.UI_Gamble, gm, ui);
 		BuildMenu(ui.UI_Menu, gm, ui);
 		BuildUnit(ui.UI_Unit, gm, master);
-		BuildBattle(ui.UI_Battle, battle);
+		BuildBattle(ui.UI_Battle, battle, gm, ui);
 
 		gm.CashResult = Off(Add(scale, "CashResult"));
 		gm.GemPopup = Off(Add(scale, "GemPopup"));
@@ -305,18 +305,40 @@ public static class GameStart
 		Off(Add(unit, "ExitPopup"));
 	}
 
-	static void BuildBattle(GameObject battlePanel, BattleMgr battle)
+	static void BuildBattle(GameObject panel, BattleMgr battle, gamemgr gm, UIManager ui)
 	{
 		Tree(Engine.Prefab("BattleItem_", typeof(BattleInfo), typeof(BattleInfoClick), typeof(AudioSource)),
-			"Title:UILabel", "Gold:UILabel", "Time:UILabel", "Value:UILabel", "Button:UIButton", "Button/Start", "Button/Progress",
-			"Button/Run1", "Button/Run2", "Progress Bar:UISlider", "Progress Bar/Background:UISprite",
-			"Progress Bar/Background/e_glow_02", "Progress Bar/Foreground:UISprite", "Sprite", "Sprite/Auto",
-			"Sprite/Count:UILabel", "Sprite/Gold:UIButton", "Sprite/Gold/Label:UILabel", "Sprite/Gem:UIButton",
+			"Title:UILabel", "Gold:UILabel", "Time:UILabel", "Value:UILabel", "Button:UIButton", "Button/Background:UISprite",
+			"Button/Start:UILabel", "Button/Progress:UILabel", "Button/Run1:UILabel", "Button/Run2:UILabel", "Progress Bar:UISlider",
+			"Progress Bar/Background:UISprite", "Progress Bar/Background/e_glow_02", "Progress Bar/Foreground:UISprite", "Sprite",
+			"-Sprite/Auto", "Sprite/Count:UILabel", "Sprite/Gold:UIButton", "Sprite/Gold/Label:UILabel", "Sprite/Gem:UIButton",
 			"Sprite/Gem/Label:UILabel");
-		battle.Tabledata = Add(battlePanel, "Battle/Scroll/Tabledata", typeof(UITable));
-		battle.AutogoldView = Off(Add(battlePanel, "AutogoldView"));
-		battle.StackgoldView = Off(Add(battlePanel, "StackgoldView"));
-		battle.BattleView = Off(Add(battlePanel, "BattleView"));
+
+		panel.tag = "UIBattle";
+		BattleUI battleUI = panel.AddComponent<BattleUI>();
+		battleUI.Menu = Tree(Add(panel, "Menu"), "Battle:UIToggle", "Boss:UIToggle", "Relic:UIToggle");
+		battleUI.bottom = ui.UI_Bottom;
+		GameObject list = battleUI.Battle = battle.BattleView = Add(panel, "Battle");
+		battle.Tabledata = Add(list, "Scroll/Tabledata", typeof(UITable));
+		GameObject slot = Tree(Add(list, "zButton", typeof(UIButton)), "Background:UISprite", "Value:UILabel", "Label:UILabel");
+		BattleSlotAdd slotAdd = slot.AddComponent<BattleSlotAdd>();
+		slotAdd.value = Add(slot, "Value");
+		slotAdd.Ecthelp = gm.Etchelp;
+		slotAdd.Reviewpopup = Off(Add(panel, "Reviewpopup"));
+		BattleTutorial tutorial = list.AddComponent<BattleTutorial>();
+		tutorial.ScrollView = Add(list, "Scroll", typeof(UIPanel));
+		tutorial.touch = Add(list, "TutorialTouch");
+		tutorial.Button = Add(list, "TutorialButton");
+
+		battleUI.Boss = Off(Add(panel, "Boss"));
+		battleUI.Relic = Off(Add(panel, "Relic"));
+		battleUI.Boss_battle = Off(Add(panel, "Boss_battle"));
+		battleUI.BattleInfoView = Off(Tree(Add(panel, "BattleInfoView"), "Name:UILabel", "Counter:UILabel", "Grade:UILabel",
+			"GetGold:UILabel", "Time:UILabel"));
+		battleUI.BattleInfoView.AddComponent<BattleInfoView>().Tabledata = battle.Tabledata;
+		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
+		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
+		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
 	}
 
 	// ---- building helpers ----

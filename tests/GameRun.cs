@@ -29,9 +29,10 @@ public class GameRun
 	}
 
 	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
-	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0)
+	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0)
 	{
 		var run = new GameRun();
+		ES2.Save("{\"Total_Cumulative_Gold\":" + totalGold + "}", "myGoldInfo.txt?tag=myGoldInfo");
 		ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(cards), "myCard.txt?tag=myCard");
 		ES2.Save(8, "file.es");
 		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":20,\"MaxTicket\":1000000,\"pickgrade\":1}", "myUserInfo.txt?tag=myUserInfo");
