@@ -263,6 +263,7 @@ public class EvolutionUnit : MonoBehaviour {
 					(delegate(RowCard x) { return x.id == rcdata.id + 1000; });
 				inputdata.count = 1;
 			    carddata.Add (inputdata);
+				r = inputdata;
 			}
 			StartCoroutine(GenCard((int)rcdata.gr));
 			
@@ -281,8 +282,7 @@ public class EvolutionUnit : MonoBehaviour {
 			yield return new WaitForSeconds(1.0f);
 			GameObject objdel = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[2]) as GameObject;
 			objdel.SetActive(true);
-			// r holds the next-grade card only if it was already owned. Otherwise it still holds
-			// the material row from the earlier lookup, and that image is the one shown.
+			// r holds the next-grade card, owned before or just added.
 			Right.transform.FindChild("Unitimage").GetComponent<UITexture>().mainTexture = Resources.Load("Unit/" + r.file) as Texture2D;
 			Right.transform.FindChild("Unitimage/question").gameObject.SetActive(false);
 			

@@ -130,6 +130,16 @@ public static class GameStart
 		BuildMenu(ui.UI_Menu, gm, ui);
 		BuildUnit(ui.UI_Unit, gm, master);
 		BuildBattle(ui.UI_Battle, battle, gm, ui);
+		foreach (string prefab in new[] { "cardm", "carde", "cardom" })
+			Tree(Engine.Prefab(prefab, typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "Enchant:UILabel", "Level:UILabel",
+				"master", "-Star1", "-Star2", "-Star3", "-Star4", "-Star5", "-Star6", "-Star7");
+		GameObject unitMain = ui.UI_Unit.transform.FindChild("UnitMain").gameObject;
+		BuildUpgrade(ui.UI_Training, typeof(TrainingUnit), unitMain);
+		BuildUpgrade(ui.UI_Evolution, typeof(EvolutionUnit), unitMain);
+		BuildUpgrade(ui.UI_OverTraining, typeof(OverTrainingUnit), unitMain);
+		BuildUpgrade(ui.UI_OverCharge, typeof(OverChargeUnit), unitMain);
+		BuildUpgrade(ui.UI_Awaken, typeof(AwakenUnit), unitMain);
+		BuildUpgrade(ui.UI_Reborn, typeof(RebornUnit), unitMain);
 
 		gm.CashResult = Off(Add(scale, "CashResult"));
 		gm.GemPopup = Off(Add(scale, "GemPopup"));
@@ -339,6 +349,33 @@ public static class GameStart
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
 		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
+	}
+
+	/// <summary>A card upgrade screen: the card before and after, the material, the cost button and the
+	/// material list; the script's fields are linked by their names.</summary>
+	static void BuildUpgrade(GameObject screen, Type script, GameObject unitMain)
+	{
+		Tree(screen, "Left/Unitimage:UITexture", "Left/Unitimage/EGrade:UILabel", "Left/Unitimage/Level:UILabel",
+			"Left/Unitimage/Count:UILabel", "Right/Unitimage:UITexture", "Right/Unitimage/EGrade:UILabel",
+			"Right/Unitimage/Level:UILabel", "Right/Unitimage/question", "card/Unitimage", "card_next/Label:UILabel",
+			"card_Stuff/Unitimage:UITexture", "card_Stuff/Unitimage/Count:UILabel", "card_Stuff/Unitimage_:UISprite",
+			"Button_Enchant:UIButton", "Button_Enchant/Value:UILabel", "Button_Random:UIButton", "Button_Random/Value:UILabel",
+			"info/StarGrade:UILabel", "info/Success:UILabel", "info/bonus:UILabel", "Popup:UIPopupList", "Popup/Label:UILabel",
+			"Scroll/Tablecard:UITable", "ScrollBar:UIScrollBar", "Value:UILabel", "Count:UILabel", "MtlCount:UILabel",
+			"GradeLabel:UILabel", "Unitimage/Count:UILabel", "-QuestionPopup", "-ResultPopup");
+		for (int i = 1; i <= 7; i++)
+			Tree(screen, "card/Star" + i + ":UISprite", "Left/Star" + i, "card_next/Unitimage/Star" + i + ":UISprite",
+				"card_Stuff/Unitimage/Star" + i + ":UISprite");
+		GradeLabels(screen);
+		Component c = screen.AddComponent(script);
+		var links = new System.Collections.Generic.Dictionary<string, string> {
+			{ "ScrollBar", "ScrollBar" }, { "Tablecard", "Scroll/Tablecard" }, { "Left", "Left" }, { "Right", "Right" },
+			{ "popuplist", "Popup" }, { "Btn", "Button_Enchant" }, { "Btn_Random", "Button_Random" }, { "GradeLabel", "GradeLabel" },
+			{ "mtlCount", "MtlCount" }, { "Value", "Value" }, { "Count", "Count" }, { "QuestionPopup", "QuestionPopup" },
+			{ "ResultPopup", "ResultPopup" } };
+		foreach (var link in links)
+			script.GetField(link.Key)?.SetValue(c, screen.transform.FindChild(link.Value).gameObject);
+		script.GetField("unitmain").SetValue(c, unitMain);
 	}
 
 	// ---- building helpers ----

@@ -29,13 +29,13 @@ public class GameRun
 	}
 
 	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
-	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0)
+	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0, int awaken = 0, int reborn = 0)
 	{
 		var run = new GameRun();
 		ES2.Save("{\"Total_Cumulative_Gold\":" + totalGold + "}", "myGoldInfo.txt?tag=myGoldInfo");
 		ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(cards), "myCard.txt?tag=myCard");
 		ES2.Save(8, "file.es");
-		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":20,\"MaxTicket\":1000000,\"pickgrade\":1}", "myUserInfo.txt?tag=myUserInfo");
+		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":20,\"MaxTicket\":1000000,\"pickgrade\":1,\"Awaken\":" + awaken + ",\"Reborn\":" + reborn + "}", "myUserInfo.txt?tag=myUserInfo");
 		run.Frames(250);
 		run.Call("StartGame", "StartGamePage", "OnClick");
 		run.Frames(10);
@@ -50,6 +50,28 @@ public class GameRun
 		return new RowCard_Copy { id = id, name = r[1], gr = int.Parse(r[2]), ui = int.Parse(r[3]), theme = r[4], gen = r[5], pg = r[6],
 			att = r[7], file = r[8], EN = r[10], atk = r[13], con = con, lv = mastered ? 30 : 1, Mlv = 30, Mt = mastered, re = mastered, count = count };
 	}
+
+	/// <summary>Calls a handler of Cardinfo on the listed card (under list) that shows this card id.</summary>
+	public void Pick(string list, int id, string method)
+	{
+		foreach (Transform item in Obj(list).transform)
+			if (item.GetComponent<Cardinfo>() is Cardinfo info && info.rc != null && (int)info.rc.id == id)
+			{
+				typeof(Cardinfo).GetMethod(method).Invoke(info, null);
+				return;
+			}
+		throw new ArgumentException("card " + id + " is not listed");
+	}
+
+	/// <summary>Selects the card on the unit screen, as a tap on it in the list does.</summary>
+	public void SelectCard(int id)
+	{
+		Call("GameRoot/RootScale/Unit/UnitMain", "UnitSelect", "CardGenLabel", "GameRoot/RootScale/Unit/UnitMain/GradePopup/Grades/" + id / 1000 + "Star");
+		Frames(20);
+		Pick("GameRoot/RootScale/Unit/UnitMain/Scroll/Tablecard", id, "SelectCard");
+	}
+
+	public RowCard MyCard(int id) { return Mgr.GetMyCard().Find(c => (int)c.id == id); }
 
 	/// <summary>Closes this run and starts the game again on the same save.</summary>
 	public GameRun Restart() { return new GameRun(SaveDir); }
