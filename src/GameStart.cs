@@ -146,6 +146,7 @@ public static class GameStart
 		gm.GoldLesspopup = Off(Add(scale, "GoldLesspopup"));
 
 		root.SetActive(true);
+		FillThemes(root);
 		effectPos.SetActive(true);
 		effectRoot.SetActive(true);
 	}
@@ -311,7 +312,7 @@ public static class GameStart
 		task.Gemlesspopup = master.Gemlesspopup;
 		task.MaxTraining = master.MaxTraining;
 		task.Gemtrainingpopup = master.TrainingPopup;
-		unitUI.Encyclopedia = Off(Add(unit, "Encyclopedia"));
+		unitUI.Encyclopedia = BuildEncyclopedia(Off(Add(unit, "Encyclopedia")), unitMain);
 		Off(Add(unit, "ExitPopup"));
 	}
 
@@ -349,6 +350,48 @@ public static class GameStart
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
 		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
+	}
+
+	static GameObject BuildEncyclopedia(GameObject screen, GameObject unitMain)
+	{
+		GameObject item = Tree(Engine.Prefab("EncMainItem", typeof(EncItem)), "Name:UILabel", "Button:UIButton", "-Button/Collect",
+			"-Button/Getgem", "-Button/Complete");
+		for (int i = 1; i <= 6; i++)
+			Tree(Add(item, "EncItem_" + i, typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "disable:UISprite");
+		Tree(Engine.Prefab("LastItem", typeof(EncLastItem)), "Button:UIButton", "EncItem/Unitimage:UISprite", "Name:UILabel",
+			"Text/Label:UILabel");
+
+		EncMgr enc = screen.AddComponent<EncMgr>();
+		enc.Main = Add(screen, "Main");
+		enc.table = Add(enc.Main, "Scroll/Table", typeof(UITable));
+		enc.scroll = Add(enc.Main, "ScrollBar", typeof(UIScrollBar));
+		enc.popuplist = Tree(Add(enc.Main, "Popup", typeof(UIPopupList)), "Label:UILabel");
+		enc.TopToggle = Add(screen, "TopToggle");
+		enc.Bottom = Add(screen, "Bottom");
+		enc.SucPopup = Off(Add(screen, "SucPopup"));
+		enc.Info = Off(Add(screen, "Info"));
+		GameObject card = Tree(Add(enc.Info, "card_Main"), "Unitimage:UITexture,TweenPosition", "Name:UILabel", "Button:UIButton",
+			"-Talk", "Talk/Text:UILabel", "Star1:UISprite", "Star2:UISprite", "Star3:UISprite", "Star4:UISprite", "Star5:UISprite",
+			"Star6:UISprite", "Star7:UISprite");
+		MainCard mainCard = card.AddComponent<MainCard>();
+		mainCard.Talk = Add(card, "Talk");
+		mainCard.TalkText = Add(card, "Talk/Text");
+		return screen;
+	}
+
+	/// <summary>The theme popup as the scene serialized it: its items are the encyclopedia titles in the
+	/// saved language, with one label per item that the popup hands to EncMgr.GenLabel.</summary>
+	static void FillThemes(GameObject root)
+	{
+		Encyclopedia encyclopedia = root.GetComponent<Encyclopedia>();
+		encyclopedia.Start();
+		GameObject popup = root.transform.FindChild("RootScale/Unit/Encyclopedia/Main/Popup").gameObject;
+		foreach (Encyclopedia.Row row in encyclopedia.GetRowList())
+		{
+			popup.GetComponent<UIPopupList>().items.Add(row.title);
+			Add(popup, "Items/" + row.theme, typeof(UILabel)).GetComponent<UILabel>().text = row.title;
+		}
+		popup.transform.FindChild("Label").GetComponent<UILabel>().text = encyclopedia.GetRowList()[0].title;
 	}
 
 	/// <summary>A card upgrade screen: the card before and after, the material, the cost button and the
