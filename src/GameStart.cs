@@ -342,7 +342,7 @@ public static class GameStart
 		tutorial.Button = Add(list, "TutorialButton");
 
 		battleUI.Boss = Off(Add(panel, "Boss"));
-		battleUI.Relic = Off(Add(panel, "Relic"));
+		battleUI.Relic = BuildRelic(Off(Add(panel, "Relic")));
 		battleUI.Boss_battle = Off(Add(panel, "Boss_battle"));
 		battleUI.BattleInfoView = Off(Tree(Add(panel, "BattleInfoView"), "Name:UILabel", "Counter:UILabel", "Grade:UILabel",
 			"GetGold:UILabel", "Time:UILabel"));
@@ -350,6 +350,35 @@ public static class GameStart
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
 		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
+	}
+
+	static GameObject BuildRelic(GameObject screen)
+	{
+		Tree(Engine.Prefab("RelicItem", typeof(relicitem), typeof(UISprite), typeof(UIButton)), "Sprite/Name:UILabel",
+			"Sprite/Text:UILabel", "Sprite/Count:UILabel");
+		foreach (string effect in new[] { "success", "fail", "level" })
+			Engine.Prefab("Effect/e_relic_enchant_" + effect + "/e_relic_enchant_" + effect);
+
+		RelicData relics = screen.AddComponent<RelicData>();
+		relics.table = Add(screen, "Scroll/Table", typeof(UITable));
+		relics.scrollbar = Add(screen, "ScrollBar", typeof(UIScrollBar));
+		relics.RelicpointLabel = Add(screen, "RelicPoint", typeof(UILabel));
+		for (int grade = 0; grade <= 6; grade++)
+			Add(screen, "Grades/" + grade, typeof(UILabel)).GetComponent<UILabel>().text = grade.ToString();
+
+		GameObject popup = relics.UpgradePopup = Off(Add(screen, "UpgradePopup"));
+		Popupwindows windows = popup.AddComponent<Popupwindows>();
+		windows.Window = Tree(Add(popup, "Window"), "Relic:UISprite");
+		windows.RelicTable = relics.table;
+		windows.Name = Add(windows.Window, "Name", typeof(UILabel));
+		windows.Level = Add(windows.Window, "Level", typeof(UILabel));
+		windows.Score = Add(windows.Window, "Score", typeof(UILabel));
+		windows.EnchantValue = Add(windows.Window, "EnchantValue", typeof(UILabel));
+		windows.GemValue = Add(windows.Window, "GemValue", typeof(UILabel));
+		windows.Raito = Add(windows.Window, "Raito", typeof(UILabel));
+		windows.Grade = Tree(Add(windows.Window, "Grade"), "-Grade_Normal", "-Grade_Advanced", "-Grade_Rare", "-Grade_Hero",
+			"-Grade_Legend", "-Grade_Myth", "-Grade_Reward");
+		return screen;
 	}
 
 	static GameObject BuildEncyclopedia(GameObject screen, GameObject unitMain)

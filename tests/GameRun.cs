@@ -29,9 +29,12 @@ public class GameRun
 	}
 
 	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
-	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0, int awaken = 0, int reborn = 0)
+	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0, int awaken = 0, int reborn = 0,
+		RowRelic_Copy[] relics = null)
 	{
 		var run = new GameRun();
+		if (relics != null)
+			ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(relics), "myrelic.txt?tag=myrelic");
 		ES2.Save("{\"Total_Cumulative_Gold\":" + totalGold + "}", "myGoldInfo.txt?tag=myGoldInfo");
 		ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(cards), "myCard.txt?tag=myCard");
 		ES2.Save(8, "file.es");
@@ -49,6 +52,15 @@ public class GameRun
 		string[] r = System.Array.Find(CsvParser2.Parse(csv), row => row[0] == id.ToString());
 		return new RowCard_Copy { id = id, name = r[1], gr = int.Parse(r[2]), ui = int.Parse(r[3]), theme = r[4], gen = r[5], pg = r[6],
 			att = r[7], file = r[8], EN = r[10], atk = r[13], con = con, lv = mastered ? 30 : 1, Mlv = 30, Mt = mastered, re = mastered, count = count };
+	}
+
+	/// <summary>A relic of the game's relic table, as the save keeps it.</summary>
+	public static RowRelic_Copy Relic(int index, int count = 1, int enchant = 1)
+	{
+		string csv = new StreamReader(typeof(GameStart).Assembly.GetManifestResourceStream("Data.relics.csv")).ReadToEnd();
+		string[] r = System.Array.Find(CsvParser2.Parse(csv), row => row[0] == index.ToString());
+		return new RowRelic_Copy { relic_index = index, relic_grade = int.Parse(r[2]), relic_score = int.Parse(r[3]), effect = r[4],
+			target = r[5], value = float.Parse(r[6]), type = r[7], file = r[8], count = count, enchant = enchant };
 	}
 
 	/// <summary>Calls a handler of Cardinfo on the listed card (under list) that shows this card id.</summary>
