@@ -12,7 +12,8 @@ public class BossRaidData
 }
 
 /// <summary>
-/// The Boss panel's logic on GameRoot: the saved boss levels, and the level raised on a win.
+/// The Boss panel's logic on GameRoot: the saved boss levels, the fight that a boss button opens, and
+/// the level raised on a win (up to the 20 levels of the boss table).
 /// </summary>
 public class BossRaidMgr : MonoBehaviour
 {
@@ -37,9 +38,27 @@ public class BossRaidMgr : MonoBehaviour
 		return Brd.level.TryGetValue(bossIndex, out lv) ? lv : 1;
 	}
 
+	/// <summary>A boss button ("Boss_N") opens the fight with boss N at the level it has reached.</summary>
+	public void Fight(GameObject bossButton)
+	{
+		int bossIndex = System.Convert.ToInt32(bossButton.name.Split('_')[1]);
+		BattleUI ui = GameObject.FindGameObjectWithTag("UIBattle").GetComponent<BattleUI>();
+		BossBattle battle = ui.Boss_battle.GetComponent<BossBattle>();
+		battle.rb = GetComponent<bossdata>().GetRowList().Find(x => (int)x.boss_index == bossIndex);
+		battle.rc = GetComponent<gamemgr>().GetMyCard();
+		Brd.Viewlevel = GetLevel(bossIndex);
+		ui.Boss.SetActive(false);
+		ui.Menu.SetActive(false);
+		ui.bottom.SetActive(false);
+		ui.Boss_battle.SetActive(true);
+	}
+
 	public void BossWin(int bossIndex)
 	{
-		Brd.level[bossIndex] = GetLevel(bossIndex) + 1;
+		if (GetLevel(bossIndex) < 20)
+		{
+			Brd.level[bossIndex] = GetLevel(bossIndex) + 1;
+		}
 		SaveBoss();
 	}
 }

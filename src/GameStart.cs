@@ -342,14 +342,44 @@ public static class GameStart
 		tutorial.Button = Add(list, "TutorialButton");
 
 		battleUI.Boss = Off(Add(panel, "Boss"));
+		for (int i = 1; i <= 3; i++)
+			Add(battleUI.Boss, "Boss_" + i, typeof(UIButton));
 		battleUI.Relic = BuildRelic(Off(Add(panel, "Relic")));
-		battleUI.Boss_battle = Off(Add(panel, "Boss_battle"));
+		battleUI.Boss_battle = BuildBossBattle(Off(Add(panel, "Boss_battle")));
 		battleUI.BattleInfoView = Off(Tree(Add(panel, "BattleInfoView"), "Name:UILabel", "Counter:UILabel", "Grade:UILabel",
 			"GetGold:UILabel", "Time:UILabel"));
 		battleUI.BattleInfoView.AddComponent<BattleInfoView>().Tabledata = battle.Tabledata;
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
 		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
+	}
+
+	static GameObject BuildBossBattle(GameObject screen)
+	{
+		BossBattle boss = screen.AddComponent<BossBattle>();
+		boss.BackButton = Add(screen, "BackButton", typeof(UIButton));
+		boss.Energy = Tree(Add(screen, "Energy", typeof(UISlider)), "Label:UILabel");
+		boss.TimeLabel = Add(screen, "Time", typeof(UILabel));
+		boss.BossImage = Add(screen, "BossImage", typeof(UITexture));
+		boss.Element = Add(screen, "Element", typeof(UISprite));
+		boss.UnitPower = Add(screen, "UnitPower", typeof(UILabel));
+		boss.GameStartButton = Add(screen, "StartButton", typeof(UIButton));
+		boss.ScriptText = Off(Tree(Add(screen, "ScriptText"), "Label:UILabel"));
+		boss.ItemPopup = Off(Tree(Add(screen, "ItemPopup"), "Itemimage:UISprite", "Itemimage/Label:UILabel"));
+		boss.Popup = Off(Add(screen, "PausePopup"));
+		boss.Popup.AddComponent<SimplePopup>().Window = Add(boss.Popup, "Window");
+		boss.DmgText = Off(Add(screen, "Damage/DmgText", typeof(UILabel)));
+		boss.DmgText.tag = "DmgText";
+		boss.RootCard = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			boss.RootCard[i] = Off(Add(screen, "Cards/RootCard" + (i + 1)));
+			GameObject card = Tree(Add(boss.RootCard[i], "Card_Root/card_" + (i + 1), typeof(Animator), typeof(BossBattleUnitInfo)),
+				"Unitimage:UITexture", "Star1:UISprite", "Star2:UISprite", "Star3:UISprite", "Star4:UISprite", "Star5:UISprite",
+				"Star6:UISprite", "Star7:UISprite");
+			card.GetComponent<Animator>().events["Blend Tree"] = new[] { "Attack" };
+		}
+		return screen;
 	}
 
 	static GameObject BuildRelic(GameObject screen)

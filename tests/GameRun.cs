@@ -30,9 +30,9 @@ public class GameRun
 
 	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
 	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0, int awaken = 0, int reborn = 0,
-		RowRelic_Copy[] relics = null)
+		RowRelic_Copy[] relics = null, GameRun existing = null)
 	{
-		var run = new GameRun();
+		var run = existing ?? new GameRun();
 		if (relics != null)
 			ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(relics), "myrelic.txt?tag=myrelic");
 		ES2.Save("{\"Total_Cumulative_Gold\":" + totalGold + "}", "myGoldInfo.txt?tag=myGoldInfo");
