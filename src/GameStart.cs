@@ -141,9 +141,17 @@ public static class GameStart
 		BuildUpgrade(ui.UI_Awaken, typeof(AwakenUnit), unitMain);
 		BuildUpgrade(ui.UI_Reborn, typeof(RebornUnit), unitMain);
 
-		gm.CashResult = Off(Add(scale, "CashResult"));
-		gm.GemPopup = Off(Add(scale, "GemPopup"));
-		gm.GoldLesspopup = Off(Add(scale, "GoldLesspopup"));
+		gm.CashResult = Popup(Off(Add(scale, "CashResult")));
+		gm.GemPopup = Popup(Off(Add(scale, "GemPopup")));
+		gm.GoldLesspopup = Popup(Off(Add(scale, "GoldLesspopup")));
+		foreach (string popup in new[] { "Unit/Gemlesspopup", "Unit/MaxTraining", "Menu/UsedPopup", "Menu/NonePopup", "Menu/RewardPopup",
+			"Battle/LessCountpopup", "Battle/Reviewpopup", "Unit/Encyclopedia/SucPopup" })
+			Popup(scale.transform.FindChild(popup).gameObject);
+		GameObject trainingPopup = scale.transform.FindChild("Unit/TrainingPopup").gameObject;
+		trainingPopup.AddComponent<GemTraining>().Window = Add(trainingPopup, "Window");
+		GameObject exit = scale.transform.FindChild("Unit/ExitPopup").gameObject;
+		exit.AddComponent<ExitPopup>().Window = Add(exit, "Window");
+		BuildHelp(ui.HelpObj, scale, gm);
 
 		root.SetActive(true);
 		FillThemes(root);
@@ -165,7 +173,7 @@ public static class GameStart
 		gambleUI.Menu = Add(gamble, "Menu");
 		gambleUI.BasicButton = Add(gambleUI.Menu, "BasicButton", typeof(UIToggle));
 		gambleUI.BasicButton.GetComponent<UIToggle>().value = true;
-		Add(gambleUI.Menu, "CompressButton", typeof(UIToggle));
+		gambleUI.BasicButton.AddComponent<TestToogle>().disable = new[] { Add(gambleUI.Menu, "CompressButton", typeof(UIToggle)) };
 		gambleUI.BottomUI = ui.UI_Bottom;
 
 		GameObject view = gambleUI.Graderesult = Add(gamble, "Graderesult");
@@ -184,7 +192,7 @@ public static class GameStart
 		result.scrMedia = result.Video.GetComponent<MediaPlayerCtrl>();
 		result.scrMedia.m_bAutoPlay = false;
 		result.Gachamachin = Tree(Add(result.resultview, "Gacha"), "Lever");
-		PressGacha press = (result.NextButton = Add(result.resultview, "NextButton", typeof(UIButton), typeof(AudioSource))).AddComponent<PressGacha>();
+		PressGacha press = (result.NextButton = Add(result.resultview, "NextButton", typeof(UIButton), typeof(AudioSource), typeof(MuteSound))).AddComponent<PressGacha>();
 		press.lever = result.Gachamachin.transform.FindChild("Lever").gameObject;
 		press.parent = view;
 		result.UnitCard = new GameObject[10];
@@ -318,7 +326,7 @@ public static class GameStart
 
 	static void BuildBattle(GameObject panel, BattleMgr battle, gamemgr gm, UIManager ui)
 	{
-		Tree(Engine.Prefab("BattleItem_", typeof(BattleInfo), typeof(BattleInfoClick), typeof(AudioSource)),
+		Tree(Engine.Prefab("BattleItem_", typeof(BattleInfo), typeof(BattleInfoClick), typeof(AudioSource), typeof(MuteSound)),
 			"Title:UILabel", "Gold:UILabel", "Time:UILabel", "Value:UILabel", "Button:UIButton", "Button/Background:UISprite",
 			"Button/Start:UILabel", "Button/Progress:UILabel", "Button/Run1:UILabel", "Button/Run2:UILabel", "Progress Bar:UISlider",
 			"Progress Bar/Background:UISprite", "Progress Bar/Background/e_glow_02", "Progress Bar/Foreground:UISprite", "Sprite",
@@ -352,6 +360,38 @@ public static class GameStart
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
 		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
+	}
+
+	/// <summary>The help pages (English and Korean) and the screens that each page explains.</summary>
+	static void BuildHelp(GameObject help, GameObject scale, gamemgr gm)
+	{
+		HelpMgr mgr = help.AddComponent<HelpMgr>();
+		string[] pages = { "awakening", "basic_gacha", "compression", "enchant", "encyclopedia", "ever_enchant", "limit_break", "quest",
+			"reborn", "relic", "unit", "upgrade" };
+		mgr.list = pages.Select(page => Off(Add(help, "Pages/" + page))).ToArray();
+		mgr.list_kor = pages.Select(page => Off(Add(help, "Pages_kor/" + page))).ToArray();
+		mgr.SpriteTexture = Off(Add(help, "SpriteTexture"));
+		mgr.Etcpopup = gm.Etchelp;
+		Transform t = scale.transform;
+		mgr.awakening = t.FindChild("Awaken").gameObject;
+		mgr.basic_gacha = t.FindChild("Gamble/Basic").gameObject;
+		mgr.compression = t.FindChild("Gamble/Compress").gameObject;
+		mgr.enchant = t.FindChild("Training").gameObject;
+		mgr.encyclopedia = t.FindChild("Unit/Encyclopedia").gameObject;
+		mgr.ever_enchant = t.FindChild("OverTraining").gameObject;
+		mgr.limit_break = t.FindChild("OverCharge").gameObject;
+		mgr.quest = t.FindChild("Battle/Battle").gameObject;
+		mgr.reborn = t.FindChild("Reborn").gameObject;
+		mgr.relic = t.FindChild("Battle/Relic").gameObject;
+		mgr.unit = t.FindChild("Unit/UnitMain").gameObject;
+		mgr.upgrade = t.FindChild("Evolution").gameObject;
+	}
+
+	/// <summary>A popup that opens with its tween and closes with CloseThisPopup.</summary>
+	static GameObject Popup(GameObject popup)
+	{
+		popup.AddComponent<SimplePopup>().Window = Add(popup, "Window");
+		return popup;
 	}
 
 	static GameObject BuildBossBattle(GameObject screen)
