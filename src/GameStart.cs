@@ -222,6 +222,7 @@ public static class GameStart
 		resultFinal.BestScore = Add(final, "BestScore");
 		resultFinal.BestRanking = Add(final, "BestRanking");
 		gm.RankObj = Add(final, "Rank");
+		gm.RankObj.AddComponent<AnimationGrade>().Window = Add(final, "Rank/Label");
 		gm.BestScore = Add(final, "BestScore/Point");
 		gm.Ratiolabel = Add(final, "BestRanking/Text");
 		Off(view);
