@@ -135,8 +135,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static double GetDouble(string key, double defaultValue = 0) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void Save() { }
 	}
 }
 

@@ -24,5 +24,4 @@ public static class ES2
 	{
 		return Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(FilePath(path))) : default(T);
 	}
-	public static void Delete(string path) { File.Delete(FilePath(path)); }
 }

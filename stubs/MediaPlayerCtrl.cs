@@ -15,7 +15,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	public void Load(string fileName) { m_strFileName = fileName; }
 	public void Play() { framesLeft = FramesToEnd; }
-	public void Stop() { framesLeft = -1; }
 
 	void Update()
 	{

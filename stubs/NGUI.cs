@@ -47,7 +47,6 @@ public class UIScrollBar : UISlider { }
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
-	public string value;
 }
 
 public class UIPanel : MonoBehaviour
@@ -80,7 +79,4 @@ public class TweenScale : UITweener
 	}
 }
 
-public class TweenPosition : UITweener
-{
-	public Vector3 to;
-}
+public class TweenPosition : UITweener { }

@@ -49,7 +49,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		public readonly Transform transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -109,7 +108,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.roots.ToArray().SelectMany(Engine.Walk).Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
@@ -236,7 +234,6 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
 		public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; coroutines.Clear(); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -271,7 +268,6 @@ namespace UnityEngine
 				if (was != owner.activeInHierarchy) Engine.HierarchyChanged(owner, !was);
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 
 		public Vector3 position
 		{
@@ -292,7 +288,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string path) { return FindChild(path); }
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -312,13 +307,12 @@ namespace UnityEngine
 		internal static KeyCode pressed, pressedNext;
 		public static Action<int> SceneLoader;
 		public static bool QuitRequested;
-		public static int FrameCount;
 
 		/// <summary>Empties the scene, the prefabs, the time and the key state (a new run of the game).</summary>
 		public static void Reset()
 		{
 			roots.Clear(); destroyQueue.Clear(); prefabs.Clear();
-			Time.time = 0; Time.timeScale = 1; QuitRequested = false; FrameCount = 0;
+			Time.time = 0; Time.timeScale = 1; QuitRequested = false;
 			pressed = pressedNext = KeyCode.None;
 		}
 
@@ -332,7 +326,6 @@ namespace UnityEngine
 			prefabs[path] = go;
 			return go;
 		}
-		public static void Register(string path, Object asset) { prefabs[path] = asset; }
 
 		public static void PressKey(KeyCode key) { pressedNext = key; }
 
@@ -364,7 +357,6 @@ namespace UnityEngine
 			pressed = pressedNext; pressedNext = KeyCode.None;
 			Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			FrameCount++;
 			var live = roots.ToArray().SelectMany(Walk).Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().ToList();
 			foreach (var b in live)

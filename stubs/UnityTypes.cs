@@ -15,9 +15,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
-		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
@@ -47,7 +44,6 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color(1, 1, 1); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
 	}
 
 	public struct Rect
@@ -93,8 +89,6 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static float value { get { return (float)rng.NextDouble(); } }
-		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	}
 
 	public static class Mathf
@@ -102,7 +96,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 	}
 
@@ -120,7 +113,7 @@ namespace UnityEngine
 
 	public static class SleepTimeout { public const int NeverSleep = -1; }
 
-	public class AsyncOperation { public bool isDone; public float progress { get { return isDone ? 1 : 0; } } }
+	public class AsyncOperation { public bool isDone; }
 
 	public static class Application
 	{
@@ -171,8 +164,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue; }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object
@@ -181,16 +172,14 @@ namespace UnityEngine
 		public TextAsset(string text) { this.text = text; }
 	}
 
-	public class Texture : Object { public int width, height; }
+	public class Texture : Object { }
 	public class Texture2D : Texture { }
 	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public bool mute;
-		public AudioClip clip;
 		public void PlayOneShot(AudioClip clip, float volume = 1f) { }
-		public void Play() { }
 	}
 
 	/// <summary>Keeps its parameters; Play(state) calls the animation events that the start registered
@@ -200,7 +189,6 @@ namespace UnityEngine
 		public readonly Dictionary<string, int> integers = new Dictionary<string, int>();
 		public Dictionary<string, string[]> events = new Dictionary<string, string[]>();
 		public void SetInteger(string name, int value) { integers[name] = value; }
-		public int GetInteger(string name) { return integers.TryGetValue(name, out var v) ? v : 0; }
 		public void Play(string state)
 		{
 			if (!events.TryGetValue(state, out var names)) return;
@@ -286,14 +274,13 @@ namespace UnityEngine
 	{
 		public static Action<string> Output = Console.WriteLine;
 		public static void Log(object message) { Output(message?.ToString() ?? "Null"); }
-		public static void LogError(object message) { Output("Error: " + message); }
 		public static void LogException(Exception e) { Output("Exception: " + e); }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ILocalUser { bool authenticated { get; } string userName { get; } void Authenticate(Action<bool> callback); }
+	public interface ILocalUser { bool authenticated { get; } void Authenticate(Action<bool> callback); }
 }
 
 namespace UnityEngine
@@ -305,7 +292,6 @@ namespace UnityEngine
 		class LocalUser : SocialPlatforms.ILocalUser
 		{
 			public bool authenticated { get; set; }
-			public string userName { get { return "LocalPlayer"; } }
 			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
 		}
 		public static readonly Dictionary<string, List<long>> Scores = new Dictionary<string, List<long>>();
@@ -357,8 +343,7 @@ namespace UnityEngine.Advertisements
 	{
 		public static bool allowPrecache;
 		public static bool isSupported { get { return true; } }
-		public static bool isInitialized { get; private set; }
-		public static void Initialize(string gameId, bool testMode = false) { isInitialized = true; }
+		public static void Initialize(string gameId, bool testMode = false) { }
 		public static bool isReady(string zone = null) { return true; }
 		public static void Show(string zone = null, ShowOptions options = null)
 		{
