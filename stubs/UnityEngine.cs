@@ -361,7 +361,9 @@ namespace UnityEngine
 				.SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().ToList();
 			foreach (var b in live)
 				if (b.awoken && !b.started && b.isActiveAndEnabled) { b.started = true; CallStart(b); }
-			foreach (var b in live) if (b.started && b.isActiveAndEnabled) Call(b, "FixedUpdate");
+			// Time stopped (timeScale 0) runs no fixed step, as in Unity.
+			if (Time.timeScale > 0)
+				foreach (var b in live) if (b.started && b.isActiveAndEnabled) Call(b, "FixedUpdate");
 			foreach (var b in live) if (b.started && b.isActiveAndEnabled) Call(b, "Update");
 			foreach (var b in live)
 			{
@@ -444,8 +446,10 @@ namespace UnityEngine
 		{
 			foreach (var g in Walk(go).ToList())
 			{
-				if (g != go && !g.active) continue;
-				if (nowActive && !g.activeInHierarchy) continue;
+				// Only the objects whose own chain up to go is active change state.
+				bool chain = true;
+				for (var t = g; t != go && chain; t = t.transform.parent.gameObject) chain = t.active;
+				if (!chain) continue;
 				foreach (var c in g.components.ToArray())
 				{
 					if (nowActive) { if (!c.awoken) Wake(c); else if (!(c is Behaviour b) || b.enabled) Call(c, "OnEnable"); }
