@@ -51,7 +51,6 @@ public static class GameStart
 		page.intogametxt.GetComponent<UILabel>().text = "Tap to start";
 
 		languages.SetActive(true);
-		Off(helper).SetActive(false);
 		introRoot.SetActive(true);
 		title.SetActive(true);
 	}
@@ -82,10 +81,9 @@ public static class GameStart
 		BattleMgr battle = root.AddComponent<BattleMgr>();
 
 		GameObject effectRoot = Root("EffectRoot");
-		foreach (string effect in new[] { "fire", "water", "earth", "wind" })
-			Off(Add(effectRoot, "e_card_" + effect + "_1"));
-		foreach (string effect in new[] { "fire", "water", "earth", "wind" })
-			Off(Add(effectRoot, "e_card_" + effect + "_2"));
+		foreach (string level in new[] { "_1", "_2" })
+			foreach (string effect in new[] { "fire", "water", "earth", "wind" })
+				Off(Add(effectRoot, "e_card_" + effect + level));
 
 		GameObject effectPos = Root("EffectPos");
 		EffectMgr effects = effectPos.AddComponent<EffectMgr>();
@@ -107,7 +105,6 @@ public static class GameStart
 			Add(bottom, tab, typeof(UIToggle));
 		gm.bottomMark = Add(bottom, "Menu/Mark");
 
-		ui.UI_Top = top;
 		ui.UI_Bottom = bottom;
 		ui.UI_Unit = Add(scale, "Unit");
 		ui.UI_Gamble = Off(Add(scale, "Gamble"));
@@ -130,9 +127,6 @@ public static class GameStart
 		BuildMenu(ui.UI_Menu, gm, ui);
 		BuildUnit(ui.UI_Unit, gm, master);
 		BuildBattle(ui.UI_Battle, battle, gm, ui);
-		foreach (string prefab in new[] { "cardm", "carde", "cardom" })
-			Tree(Engine.Prefab(prefab, typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "Enchant:UILabel", "Level:UILabel",
-				"master", "-Star1", "-Star2", "-Star3", "-Star4", "-Star5", "-Star6", "-Star7");
 		GameObject unitMain = ui.UI_Unit.transform.FindChild("UnitMain").gameObject;
 		BuildUpgrade(ui.UI_Training, typeof(TrainingUnit), unitMain);
 		BuildUpgrade(ui.UI_Evolution, typeof(EvolutionUnit), unitMain);
@@ -186,7 +180,6 @@ public static class GameStart
 		result.Rank = Off(Tree(Add(result.resultview, "Rank"), "Label:UILabel"));
 		result.NextTimeText = Add(result.resultview, "NextTime", typeof(UILabel));
 		result.Effect = Off(Add(result.resultview, "Effect"));
-		result.EffectNext = Off(Add(result.resultview, "EffectNext"));
 		result.ResultButton = Add(result.resultview, "ResultButton", typeof(UIButton));
 		result.Video = Off(Add(result.resultview, "Video", typeof(MediaPlayerCtrl)));
 		result.scrMedia = result.Video.GetComponent<MediaPlayerCtrl>();
@@ -264,8 +257,9 @@ public static class GameStart
 
 	static void BuildUnit(GameObject unit, gamemgr gm, MasterUnit master)
 	{
-		Tree(Engine.Prefab("card_unit", typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "Enchant:UILabel", "Level:UILabel",
-			"master", "-Star1", "-Star2", "-Star3", "-Star4", "-Star5", "-Star6", "-Star7");
+		foreach (string prefab in new[] { "card_unit", "cardm", "carde", "cardom" })
+			Tree(Engine.Prefab(prefab, typeof(Cardinfo), typeof(UIButton)), "Unitimage:UISprite", "Enchant:UILabel", "Level:UILabel",
+				"master", "-Star1", "-Star2", "-Star3", "-Star4", "-Star5", "-Star6", "-Star7");
 
 		unit.tag = "UnitRoot";
 		UnitUI unitUI = unit.AddComponent<UnitUI>();
@@ -298,7 +292,6 @@ public static class GameStart
 		unitUI.Awaken = Off(Add(buttons, "Awaken", typeof(UIButton)));
 		unitUI.Reborn = Off(Add(buttons, "Reborn", typeof(UIButton)));
 		unitUI.Master = Off(Add(buttons, "Master", typeof(UIButton)));
-		unitUI.MasterLevel = Add(buttons, "MasterLevel", typeof(UILabel));
 		unitUI.TutorialPan = Off(Add(unit, "TutorialPan"));
 		unitUI.TutorialPan2 = Off(Add(unit, "TutorialPan2"));
 		master.RewardGem = Off(Add(unit, "RewardGem"));
