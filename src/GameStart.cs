@@ -302,7 +302,6 @@ public static class GameStart
 		GameObject training = unitUI.Training = master.Training = Off(Add(unit, "Training"));
 		TrainingTask task = training.AddComponent<TrainingTask>();
 		task.ScrollBar = Add(training, "ScrollBar", typeof(UIScrollBar));
-		task.ScrollBarTr = Add(training, "ScrollBarTr", typeof(UIScrollBar));
 		task.Tablecard = Add(training, "Scroll/Tablecard", typeof(UITable));
 		task.TableTraining = Add(training, "TableTraining");
 		GradeLabels(training);
@@ -329,7 +328,7 @@ public static class GameStart
 
 		panel.tag = "UIBattle";
 		BattleUI battleUI = panel.AddComponent<BattleUI>();
-		battleUI.Menu = Tree(Add(panel, "Menu"), "Battle:UIToggle", "Boss:UIToggle", "Relic:UIToggle");
+		battleUI.Menu = Add(panel, "Menu");
 		battleUI.bottom = ui.UI_Bottom;
 		GameObject list = battleUI.Battle = battle.BattleView = Add(panel, "Battle");
 		battle.Tabledata = Add(list, "Scroll/Tabledata", typeof(UITable));
@@ -352,7 +351,6 @@ public static class GameStart
 			"GetGold:UILabel", "Time:UILabel"));
 		battleUI.BattleInfoView.AddComponent<BattleInfoView>().Tabledata = battle.Tabledata;
 		battleUI.LessCountpopup = Off(Add(panel, "LessCountpopup"));
-		battle.AutogoldView = Off(Add(panel, "AutogoldView"));
 		battle.StackgoldView = Off(Tree(Add(panel, "StackgoldView"), "Value:UILabel"));
 	}
 
@@ -400,8 +398,7 @@ public static class GameStart
 		boss.GameStartButton = Add(screen, "StartButton", typeof(UIButton));
 		boss.ScriptText = Off(Tree(Add(screen, "ScriptText"), "Label:UILabel"));
 		boss.ItemPopup = Off(Tree(Add(screen, "ItemPopup"), "Itemimage:UISprite", "Itemimage/Label:UILabel"));
-		boss.Popup = Off(Add(screen, "PausePopup"));
-		boss.Popup.AddComponent<SimplePopup>().Window = Add(boss.Popup, "Window");
+		boss.Popup = Popup(Off(Add(screen, "PausePopup")));
 		boss.DmgText = Off(Add(screen, "Damage/DmgText", typeof(UILabel)));
 		boss.DmgText.tag = "DmgText";
 		boss.RootCard = new GameObject[3];
