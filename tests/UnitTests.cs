@@ -86,4 +86,24 @@ public class UnitTests
 		Assert.Equal(20, (int)run.Mgr.uidata.Gem);
 		Assert.Equal("", run.Label(Training + "/TableTraining/TrItem_01/Name/Label"));
 	}
+
+	[Fact]
+	public void CancelledSlotIsEmptiedAndItsCardFreed()
+	{
+		var run = GameRun.Returning(new[] { GameRun.Card(2001) }, gem: 100);
+		run.Call("GameRoot/RootScale/Unit", "UnitUI", "ChangeUI", Training);
+		run.Frames(5);
+		Select(run, Training, 2);
+		run.Frames(10);
+
+		run.Call(Training, "TrainingTask", "OpenPopup", Training + "/TableTraining/TrItem_01");
+		Assert.Equal("-10", run.Label("GameRoot/RootScale/Unit/TrainingPopup/Window/Now/Gem"));
+		run.Call(Training, "TrainingTask", "CancelTraining");
+		run.Call("GameRoot/RootScale/Unit/TrainingPopup", "GemTraining", "CloseThisPopup");
+		run.Frames(10);
+
+		Assert.Equal("", run.Label(Training + "/TableTraining/TrItem_01/Name/Label"));
+		Assert.Equal(0, (int)run.MyCard(2001).Start);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }
