@@ -51,6 +51,8 @@ public class UpgradeTests
 
 		Assert.NotNull(run.MyCard(2001));
 		Assert.True(run.MyCard(1001) == null || (int)run.MyCard(1001).count == 0);
+		Assert.Equal("Unit/card_2001", run.Get<UITexture>("GameRoot/RootScale/Evolution/Right/Unitimage").mainTexture.name);
+		Assert.False(run.Obj("GameRoot/RootScale/Evolution/Right/Unitimage/question").activeSelf);
 		Assert.Equal(100000000 - 150000, (long)run.Mgr.uidata.Gold);
 	}
 
