@@ -128,10 +128,9 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
-			Engine.buildingPrefab = true;
-			var go = new GameObject(src.name) { tag = src.tag, active = src.active };
-			Engine.buildingPrefab = false;
-			go.inScene = false;
+			var go = Engine.Detached(src.name);
+			go.tag = src.tag;
+			go.active = src.active;
 			go.transform.CopyFrom(src.transform);
 			go.transform.parent = parent;
 			map[src] = go;
@@ -319,12 +318,18 @@ namespace UnityEngine
 		/// <summary>Makes a prefab: an object outside the scene that Resources.Load gives by path.</summary>
 		public static GameObject Prefab(string path, params Type[] components)
 		{
-			buildingPrefab = true;
-			var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-			buildingPrefab = false;
+			var go = Detached(path.Substring(path.LastIndexOf('/') + 1));
 			foreach (var type in components) go.AddComponent(type);
 			prefabs[path] = go;
 			return go;
+		}
+
+		/// <summary>An object made outside the scene (a prefab, or a clone before it is placed).</summary>
+		internal static GameObject Detached(string name)
+		{
+			buildingPrefab = true;
+			try { return new GameObject(name); }
+			finally { buildingPrefab = false; }
 		}
 
 		public static void PressKey(KeyCode key) { pressedNext = key; }
@@ -389,7 +394,6 @@ namespace UnityEngine
 				case WaitForSeconds _: return Time.time >= co.resumeAt - 1e-4f;
 				case AsyncOperation op: return op.isDone;
 				case WWW w: return w.isDone;
-				case Coroutine c: return c.done;
 				default: return true;
 			}
 		}
@@ -418,7 +422,7 @@ namespace UnityEngine
 				Step(child);
 			}
 			else if (y is Coroutine c && c.done) co.waitFor = null;
-			else if (y is Coroutine c2 && c2.owner != null) { c2.parent = co; co.waitFor = WaitingChild; }
+			else if (y is Coroutine c2) { c2.parent = co; co.waitFor = WaitingChild; }
 		}
 
 		static void Finish(Coroutine co)
