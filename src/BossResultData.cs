@@ -23,17 +23,11 @@ public class RowBossResult
 public class BossResultData : MonoBehaviour
 {
 	public TextAsset tx;
-	private bool isLoaded = false;
 	private List<RowBossResult> rowList = new List<RowBossResult>();
 
 	void Start()
 	{
 		Load(tx);
-	}
-
-	public bool IsLoaded()
-	{
-		return isLoaded;
 	}
 
 	public List<RowBossResult> GetRowList()
@@ -58,6 +52,5 @@ public class BossResultData : MonoBehaviour
 			row.level5 = System.Convert.ToInt32(grid[i][7]);
 			rowList.Add(row);
 		}
-		isLoaded = true;
 	}
 }

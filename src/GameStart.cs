@@ -397,7 +397,7 @@ public static class GameStart
 		boss.UnitPower = Add(screen, "UnitPower", typeof(UILabel));
 		boss.GameStartButton = Add(screen, "StartButton", typeof(UIButton));
 		boss.ScriptText = Off(Tree(Add(screen, "ScriptText"), "Label:UILabel"));
-		boss.ItemPopup = Off(Tree(Add(screen, "ItemPopup"), "Itemimage:UISprite", "Itemimage/Label:UILabel"));
+		boss.ItemPopup = Popup(Off(Tree(Add(screen, "ItemPopup"), "Itemimage:UISprite", "Itemimage/Label:UILabel")));
 		boss.Popup = Popup(Off(Add(screen, "PausePopup")));
 		boss.DmgText = Off(Add(screen, "Damage/DmgText", typeof(UILabel)));
 		boss.DmgText.tag = "DmgText";

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 public class bossdata : MonoBehaviour
 {
 	public TextAsset tx;
-	private bool isLoaded = false;
 	private List<RowBoss> rowList = new List<RowBoss>();
 	string local;
 
@@ -16,11 +15,6 @@ public class bossdata : MonoBehaviour
 	{
 		local = GameObject.Find("I2Languages").GetComponent<Setting>().LocalText;
 		Load(tx);
-	}
-
-	public bool IsLoaded()
-	{
-		return isLoaded;
 	}
 
 	public List<RowBoss> GetRowList()
@@ -49,6 +43,5 @@ public class bossdata : MonoBehaviour
 			}
 			rowList.Add(row);
 		}
-		isLoaded = true;
 	}
 }

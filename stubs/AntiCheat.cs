@@ -19,7 +19,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static ObscuredInt operator ++(ObscuredInt o) { return new ObscuredInt(o.value + 1); }
 		public static ObscuredInt operator --(ObscuredInt o) { return new ObscuredInt(o.value - 1); }
 		public override string ToString() { return value.ToString(); }
-		public string ToString(string format) { return value.ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
 		public int CompareTo(object o) { return value.CompareTo(o is ObscuredInt other ? other.value : Convert.ToInt32(o)); }
 		public override bool Equals(object o) { return o is ObscuredInt other && value.Equals(other.value); }
@@ -35,7 +34,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static ObscuredLong operator ++(ObscuredLong o) { return new ObscuredLong(o.value + 1); }
 		public static ObscuredLong operator --(ObscuredLong o) { return new ObscuredLong(o.value - 1); }
 		public override string ToString() { return value.ToString(); }
-		public string ToString(string format) { return value.ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
 		public int CompareTo(object o) { return value.CompareTo(o is ObscuredLong other ? other.value : Convert.ToInt64(o)); }
 		public override bool Equals(object o) { return o is ObscuredLong other && value.Equals(other.value); }
@@ -51,7 +49,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static ObscuredFloat operator ++(ObscuredFloat o) { return new ObscuredFloat(o.value + 1); }
 		public static ObscuredFloat operator --(ObscuredFloat o) { return new ObscuredFloat(o.value - 1); }
 		public override string ToString() { return value.ToString(); }
-		public string ToString(string format) { return value.ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
 		public int CompareTo(object o) { return value.CompareTo(o is ObscuredFloat other ? other.value : Convert.ToSingle(o)); }
 		public override bool Equals(object o) { return o is ObscuredFloat other && value.Equals(other.value); }
@@ -67,7 +64,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static ObscuredDouble operator ++(ObscuredDouble o) { return new ObscuredDouble(o.value + 1); }
 		public static ObscuredDouble operator --(ObscuredDouble o) { return new ObscuredDouble(o.value - 1); }
 		public override string ToString() { return value.ToString(); }
-		public string ToString(string format) { return value.ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
 		public int CompareTo(object o) { return value.CompareTo(o is ObscuredDouble other ? other.value : Convert.ToDouble(o)); }
 		public override bool Equals(object o) { return o is ObscuredDouble other && value.Equals(other.value); }
@@ -93,7 +89,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator string(ObscuredString o) { return o.value; }
 		public static bool operator ==(ObscuredString a, ObscuredString b) { return a.value == b.value; }
 		public static bool operator !=(ObscuredString a, ObscuredString b) { return a.value != b.value; }
-		public int Length { get { return value.Length; } }
 		public int CompareTo(object o) { return string.CompareOrdinal(value, o?.ToString()); }
 		public override string ToString() { return value; }
 		public override bool Equals(object o) { return o is ObscuredString other ? value == other.value : value == o as string; }
@@ -101,7 +96,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	}
 
 	/// <summary>Typed values kept in one JSON file in the save folder: a value read as another type than
-	/// it was written gives the default, as the real store does.</summary>
+	/// it was written gives the default.</summary>
 	public static class ObscuredPrefs
 	{
 		static Dictionary<string, string[]> values;

@@ -44,9 +44,18 @@ public class UISlider : MonoBehaviour
 
 public class UIScrollBar : UISlider { }
 
+/// <summary>NGUI builds the open list's labels from items; here the labels under the child "Items" show
+/// the items in order, kept in step each frame while the list is shown.</summary>
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
+
+	void LateUpdate()
+	{
+		Transform list = transform.FindChild("Items");
+		for (int i = 0; list != null && i < list.childCount && i < items.Count; i++)
+			list.GetChild(i).GetComponent<UILabel>().text = items[i];
+	}
 }
 
 public class UIPanel : MonoBehaviour

@@ -38,7 +38,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { if (!(obj is null)) Engine.destroyQueue.Add(obj); }
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public class GameObject : Object
@@ -230,7 +230,6 @@ namespace UnityEngine
 		{
 			foreach (var co in coroutines.Where(c => c.routine == routine)) co.done = true;
 		}
-		public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
 		public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; coroutines.Clear(); }
 
 	}

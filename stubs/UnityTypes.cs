@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Quaternion
@@ -148,7 +147,6 @@ namespace UnityEngine
 		static void Set(string key, object value) { Values[key] = value; File.WriteAllText(FilePath, JsonConvert.SerializeObject(values)); }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue; }
 		public static void SetString(string key, string value) { Set(key, value); }
 	}
 
@@ -207,12 +205,12 @@ namespace UnityEngine
 		public Dictionary<string, string> headers = new Dictionary<string, string>();
 	}
 
-	/// <summary>A real HTTP request. A server that the code names (a host under .example) is reached at the
-	/// setting GAME_SERVER (scheme, host and port of this machine's game server stand-in).</summary>
+	/// <summary>A real HTTP request. A server that the code names (a host under .example) is reached at
+	/// ServerBase (scheme, host and port of this machine's game server stand-in), which the host sets.</summary>
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
-		public static string ServerBase = Environment.GetEnvironmentVariable("GAME_SERVER");
+		public static string ServerBase;
 		readonly Task<HttpResponseMessage> request;
 		string body, failure;
 

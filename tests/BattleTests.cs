@@ -86,4 +86,30 @@ public class BattleTests
 		later.Call("GameRoot", "BattleMgr", "GetGoldStack");
 		Assert.Equal(before + 3400, (long)later.Mgr.uidata.Gold);
 	}
+
+	[Fact]
+	public void DetailsViewShowsTheStageAndMovesItOnToRepeat()
+	{
+		var run = BattlePanel(gold: 500);
+		for (int i = 0; i < 10; i++)
+			RunOnce(run, "BattleItem_01");
+		run.Call(Rows + "/BattleItem_01", "BattleInfoClick", "OnClick");
+		run.Frames(2);
+		const string View = "GameRoot/RootScale/Battle/BattleInfoView";
+		Assert.False(run.Obj("GameRoot/RootScale/Battle/Battle").activeSelf);
+		Assert.Equal(Mission(run, 1).name, run.Label(View + "/Name"));
+		Assert.Equal("10 / " + Mission(run, 1).RepeatCount, run.Label(View + "/Counter"));
+		Assert.Equal("10", run.Label(View + "/GetGold"));
+		Assert.Equal(((int)Mission(run, 1).Limittime).ToString(), run.Label(View + "/Time"));
+
+		run.Call(View, "BattleInfoView", "RepeatBattle");
+		run.Frames(2);
+		Assert.Equal(2, Mission(run, 1).State);
+		Assert.Equal("10 / " + Mission(run, 1).AutoCount, run.Label(View + "/Counter"));
+		Assert.Contains("\"State\":2", ES2.Load<string>("myBattle.txt?tag=myBattle"));
+
+		run.Call("GameRoot/RootScale/Battle", "BattleUI", "BackBattle");
+		Assert.True(run.Obj("GameRoot/RootScale/Battle/Battle").activeSelf);
+		Assert.False(run.Obj(View).activeSelf);
+	}
 }

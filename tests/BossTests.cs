@@ -30,6 +30,8 @@ public class BossTests
 		Assert.Equal(1, (int)run.Mgr.uidata.Awaken + (int)run.Mgr.uidata.Reborn + run.Mgr.GetMyRelic().Count);
 		Assert.Equal(2, run.Get<BossRaidMgr>("GameRoot").GetLevel(1));
 		Assert.Contains("\"1\":2", ES2.Load<string>("myBoss.txt?tag=myBoss"));
+		run.Call(Fight + "/ItemPopup", "SimplePopup", "CloseThisPopup");
+		Assert.False(run.Obj(Fight + "/ItemPopup").activeSelf);
 		run.Call("GameRoot/RootScale/Battle", "BattleUI", "BackBoss");
 		Assert.True(run.Obj("GameRoot/RootScale/Battle/Boss").activeSelf);
 	}
@@ -40,9 +42,30 @@ public class BossTests
 		var run = Boss(10);
 		run.Frames(50 * 65);
 
+		Assert.Equal("00:00", run.Label(Fight + "/Time"));
+		Assert.Contains(run.Log, l => l.StartsWith("Analytics bossResult") && l.Contains("result=0"));
 		Assert.True(run.Get<UISlider>(Fight + "/Energy").value > 0);
 		Assert.False(run.Obj(Fight + "/ItemPopup").activeSelf);
 		Assert.Equal(0, (int)run.Mgr.uidata.Awaken + (int)run.Mgr.uidata.Reborn + run.Mgr.GetMyRelic().Count);
 		Assert.Equal(10, run.Get<BossRaidMgr>("GameRoot").GetLevel(1));
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndTheFightUntilThePopupCloses()
+	{
+		var run = Boss(10);
+		run.Frames(50 * 5);
+		run.Call(Fight, "BossBattle", "GameisStop");
+		string time = run.Label(Fight + "/Time");
+		float energy = run.Get<UISlider>(Fight + "/Energy").value;
+		run.Frames(50 * 10);
+		Assert.True(run.Obj(Fight + "/PausePopup").activeSelf);
+		Assert.Equal(time, run.Label(Fight + "/Time"));
+		Assert.Equal(energy, run.Get<UISlider>(Fight + "/Energy").value);
+
+		run.Call(Fight + "/PausePopup", "SimplePopup", "CloseThisPopup");
+		run.Frames(50 * 5);
+		Assert.NotEqual(time, run.Label(Fight + "/Time"));
+		Assert.True(run.Get<UISlider>(Fight + "/Energy").value < energy);
 	}
 }

@@ -65,4 +65,17 @@ public class EncyclopediaTests
 		Assert.Equal(1, (int)run.Mgr.GetMyRelic().Find(r => (int)r.relic_index == 107).count);
 		Assert.Contains("\"relic_index\":107", ES2.Load<string>("myrelic.txt?tag=myrelic"));
 	}
+
+	[Fact]
+	public void ThemesOpenAfterALanguageSwitch()
+	{
+		var run = Browse(1);
+		run.Call("GameRoot/RootScale/Menu/Option", "SettingView", "Korean");
+		run.Call(Enc, "EncMgr", "GenLabel", Enc + "/Main/Popup/Items/knights");
+		run.Frames(20);
+		run.Call(Enc, "EncMgr", "GenLabel", Enc + "/Main/Popup/Items/spirits");
+		run.Frames(20);
+		Assert.Equal("정령", run.Label(Enc + "/Main/Popup/Label"));
+		Assert.Equal("정령", run.Label(Enc + "/Main/Popup/Items/spirits"));
+	}
 }

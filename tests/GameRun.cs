@@ -8,11 +8,14 @@ public class GameRun
 {
 	public static readonly GameServer Server = new GameServer();
 	public readonly string SaveDir;
+	/// <summary>What the game logged (Debug.Log) during this run.</summary>
+	public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
 
 	public GameRun(string saveDir = null)
 	{
 		SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "cardgame-test-" + Guid.NewGuid().ToString("N"));
 		Engine.Reset();
+		Debug.Output = Log.Add;
 		Server.ClockOffset = 0;
 		WWW.ServerBase = Server.Url;
 		Application.persistentDataPath = SaveDir;

@@ -81,4 +81,17 @@ public class ShopTests
 		Assert.True(run.Obj(Menu + "/NonePopup").activeSelf);
 		Assert.Equal(100, (int)run.Mgr.uidata.Gem);
 	}
+
+	[Fact]
+	public void MenuAndReviewLinksOpenTheirAddresses()
+	{
+		var run = GameRun.Returning(new[] { GameRun.Card(1001) });
+		foreach (string link in new[] { "FaceBook", "PlayStore", "Email" })
+			run.Call(Menu, "MenuSystem", link);
+		run.Call("GameRoot/RootScale/Battle/Battle/zButton", "BattleSlotAdd", "GoGoogle", "GameRoot/RootScale/Battle/Reviewpopup");
+
+		Assert.Equal(new[] { "OpenURL https://social.example/gamepage", "OpenURL https://play.google.com/store/apps/details?id=com.example.cardgame",
+			"OpenURL mailto:support@studio.example?subject=Email&body=Unity",
+			"OpenURL https://play.google.com/store/apps/details?id=com.example.infinitesummon" }, run.Log.FindAll(l => l.StartsWith("OpenURL")));
+	}
 }
