@@ -107,7 +107,7 @@ public static class GameStart
 
 		ui.UI_Bottom = bottom;
 		ui.UI_Unit = Add(scale, "Unit");
-		ui.UI_Gamble = Off(Add(scale, "Gamble"));
+		ui.UI_Gamble = Add(scale, "Gamble");
 		ui.UI_Battle = Off(Add(scale, "Battle"));
 		ui.UI_Function = Off(Add(scale, "Function"));
 		ui.UI_Menu = Off(Add(scale, "Menu"));
@@ -148,6 +148,7 @@ public static class GameStart
 		BuildHelp(ui.HelpObj, scale, gm);
 
 		root.SetActive(true);
+		gm.StartCoroutine(CloseAfterStart(ui, ui.UI_Gamble.transform.FindChild("Graderesult").gameObject));
 		FillThemes(root);
 		effectPos.SetActive(true);
 		effectRoot.SetActive(true);
@@ -218,7 +219,17 @@ public static class GameStart
 		gm.RankObj.AddComponent<AnimationGrade>().Window = Add(final, "Rank/Label");
 		gm.BestScore = Add(final, "BestScore/Point");
 		gm.Ratiolabel = Add(final, "BestRanking/Text");
-		Off(view);
+	}
+
+	/// <summary>The scene holds the draw screen and its result view open, so that the result view wakes and
+	/// starts with the scene (its Start hides the machine, which each opening shows again). After the first
+	/// frame the result view closes, and so does the draw screen unless the loader opened it in place of the
+	/// unit screen.</summary>
+	static System.Collections.IEnumerator CloseAfterStart(UIManager ui, GameObject view)
+	{
+		yield return null;
+		view.SetActive(false);
+		ui.UI_Gamble.SetActive(!ui.UI_Unit.activeSelf);
 	}
 
 	static void BuildMenu(GameObject menu, gamemgr gm, UIManager ui)

@@ -13,7 +13,10 @@ public class GachaTests
 		run.Call("GameRoot", "gamemgr", "Gamble", Gamble + "/" + button);
 		run.Call(Gamble, "GambleUI", "GradeResultUI", compress ? Gamble + "/" + button : null);
 		run.Frames(20);
-		run.Call(Gamble + "/Graderesult", "Graderesult", "PlayEffect");
+		var lever = run.Get<PressGacha>(Gamble + "/Graderesult/resultview/NextButton");
+		lever.OnPress(true);
+		run.Frames(50);
+		lever.OnPress(false);
 		run.Frames(600);
 	}
 
@@ -87,5 +90,21 @@ public class GachaTests
 		run.Mgr.SaveUserInfo();
 		Assert.True(run.Get<UIButton>(Gamble + "/Basic/Continue_100").isEnabled);
 		Assert.False(run.Get<UIButton>(Gamble + "/Basic/Continue_1K").isEnabled);
+	}
+
+	[Fact]
+	public void ThousandDrawOpensTheSecondPoolOfAnotherElement()
+	{
+		Random.InitState(5);
+		var run = GameRun.Returning(new[] { GameRun.Card(1001) }, tickets: 1000);
+		run.Call("GameRoot", "UIManager", "ChangeUI", Gamble);
+		Draw(run, "Basic/Continue_1K");
+		run.Call(Gamble + "/Graderesult", "Graderesult", "Finalview");
+		run.Frames(100);
+
+		Assert.Equal(2, (int)run.Mgr.uidata.pickgrade);
+		Assert.True(run.MyCard(1002).count > 0);
+		Assert.Equal("water", (string)run.MyCard(1002).att);
+		Assert.Equal(1000, run.Mgr.GetMyCard().Sum(c => (int)c.count) - 1);
 	}
 }

@@ -33,7 +33,7 @@ public class GameRun
 
 	/// <summary>A returning player past the tutorial, with these cards, gold and gems in the save.</summary>
 	public static GameRun Returning(RowCard_Copy[] cards, long gold = 0, int gem = 0, long totalGold = 0, int awaken = 0, int reborn = 0,
-		RowRelic_Copy[] relics = null, GameRun existing = null)
+		RowRelic_Copy[] relics = null, GameRun existing = null, int tickets = 20)
 	{
 		var run = existing ?? new GameRun();
 		if (relics != null)
@@ -41,7 +41,7 @@ public class GameRun
 		ES2.Save("{\"Total_Cumulative_Gold\":" + totalGold + "}", "myGoldInfo.txt?tag=myGoldInfo");
 		ES2.Save(Newtonsoft.Json.JsonConvert.SerializeObject(cards), "myCard.txt?tag=myCard");
 		ES2.Save(8, "file.es");
-		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":20,\"MaxTicket\":1000000,\"pickgrade\":1,\"Awaken\":" + awaken + ",\"Reborn\":" + reborn + "}", "myUserInfo.txt?tag=myUserInfo");
+		ES2.Save("{\"Gold\":" + gold + ",\"Gem\":" + gem + ",\"Ticket\":" + tickets + ",\"MaxTicket\":1000000,\"pickgrade\":1,\"Awaken\":" + awaken + ",\"Reborn\":" + reborn + "}", "myUserInfo.txt?tag=myUserInfo");
 		run.Frames(250);
 		run.Call("StartGame", "StartGamePage", "OnClick");
 		run.Frames(10);
