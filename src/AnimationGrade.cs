@@ -9,12 +9,8 @@ public class AnimationGrade : MonoBehaviour {
 	float duration = 0.2f;
 	float startDelay = 0.1f;
 	Vector3 scaleTo = new Vector3(1f,1f,1f);
-	/// <summary>
-	/// First and last keys both sit at time 1, so the curve's shape comes from those two keys and
-	/// the 0.7 key.
-	/// </summary>
 	AnimationCurve animationCurve = new AnimationCurve(
-		new Keyframe(1f, 1f, 1f, 0f), 
+		new Keyframe(0f, 0f, 0f, 1f), 
 		new Keyframe(0.7f,1.9f, 1f, 1f),
 		new Keyframe(1f, 1f, 1f, 1f)
 		);

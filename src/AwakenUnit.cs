@@ -98,16 +98,14 @@ public class AwakenUnit : MonoBehaviour {
 		}
 		else
 		{
-			if(GemCost == 0)
-			{
-				// The awaken item is spent as soon as the free path is taken, before the enchant
-				// level and Mt checks below, so it is used up even when no awakening follows.
-				transform.FindChild("Unitimage/Count").GetComponent<UILabel>().text = "x" + --ui.Awaken;
-			}
-			// Awakening needs enchant level 10 or more and Mt set; otherwise gold, gems and card
-			// data stay untouched.
+			// Awakening needs enchant level 10 or more and Mt set; otherwise the item, gold, gems
+			// and card data stay untouched.
 			if((int)carddata[count2].con >= 10 && carddata[count2].Mt)
 			{
+				if(GemCost == 0)
+				{
+					transform.FindChild("Unitimage/Count").GetComponent<UILabel>().text = "x" + --ui.Awaken;
+				}
 				GameObject fy = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[0]);
 				fy.SetActive(true);
 				// One copy of the source card is consumed and reset to level 1, not maxed, enchant

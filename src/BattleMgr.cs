@@ -339,11 +339,10 @@ public class BattleMgr : MonoBehaviour {
 						// collects, so the same span is not counted again on a later pass.
 						dub.bd.Find(x => x.index == bi.index).LastUpdateTime = GetComponent<MasterUnit>().Getlogindelta();
 
-						// A gap under ten seconds clears the whole running total, including gold
-						// already summed for earlier rows in this loop, so a quick return shows no
-						// offline reward.
+						// A gap under ten seconds takes this row's gold back out of the running
+						// total, so a quick return shows no offline reward for it.
 						if(delta < 10){
-							totalStackGold = 0;
+							totalStackGold -= (int)unit * (tempgold);
 						}
 					}else{
 						dub.bd.Find(x => x.index == bi.index).LastUpdateTime = GetComponent<MasterUnit>().Getlogindelta();

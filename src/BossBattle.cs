@@ -188,8 +188,8 @@ public class BossBattle : MonoBehaviour {
 								CardUint [j].transform.parent.localPosition = new Vector3 (0, 0, 0);
 								CardUint [j].transform.localScale = new Vector3 (1, 1, 1); 
 								CardUint [j].transform.parent.localScale = new Vector3 (1, 1, 1);
-								CardUint [j].transform.localRotation = new Quaternion (0, 0, 0, 0);
-								CardUint [j].transform.parent.localRotation = new Quaternion (0, 0, 0, 0);
+								CardUint [j].transform.localRotation = Quaternion.identity;
+								CardUint [j].transform.parent.localRotation = Quaternion.identity;
 								// All seven stars are cleared before the first gr are lit, so a
 								// reused slot does not keep the stars of the card shown before.
 								// Grade must stay between 0 and 7.
@@ -296,7 +296,7 @@ public class BossBattle : MonoBehaviour {
 								y *= magnitude * damper;         
 
 								
-								BossImage.transform.position = new Vector3(x, y + original.y, original.z);   
+								BossImage.transform.position = new Vector3(x + original.x, y + original.y, original.z);   
 						}
 			yield return null;
 		}
@@ -514,7 +514,7 @@ public class BossBattle : MonoBehaviour {
 		if (grade > 0) {
 						// At least one relic of the rolled grade must exist in the table.
 						rrData = rr.FindAll (x => (int)x.relic_grade == grade);
-						value = Random.value * (rrData.Count - 1);
+						value = Random.Range(0, rrData.Count);
 						Value = (int)value;
 						RowRelic TempRelic = rr.Find (x => (int)x.relic_index == (int)rrData [Value].relic_index);
 						List<RowRelic> myrelic = GameObject.FindGameObjectWithTag ("GameRoot").GetComponent<gamemgr> ().GetMyRelic ();
@@ -592,7 +592,7 @@ public class BossBattle : MonoBehaviour {
 		string[] Script = rb.boss_talk.ToString().Split('|');
 		// A random line is chosen from the '|'-separated boss talk string. If the string has no
 		// '|', the whole string is shown.
-		int showtalk = (int)(Random.value*(Script.Length-1));
+		int showtalk = Random.Range(0, Script.Length);
 		ScriptText.transform.FindChild("Label").GetComponent<UILabel>().text = Script[showtalk];
 		yield return new WaitForSeconds(5);
 		ScriptText.SetActive(false);

@@ -298,6 +298,7 @@ public class EncMgr : MonoBehaviour
         {
             reset = false;
             int num = popuplist.GetComponent<UIPopupList>().items.IndexOf(name);
+            StopAllCoroutines();
             StartCoroutine(CreateItem(num));
         }
     }
@@ -343,6 +344,8 @@ public class EncMgr : MonoBehaviour
         Debug.Log(name);
         int num = popuplist.GetComponent<UIPopupList>().items.IndexOf(name);
 
+        // Rows of the list before still being built stop here; the new list starts over.
+        StopAllCoroutines();
         StartCoroutine(CreateItem(num));
     }
     

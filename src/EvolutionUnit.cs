@@ -17,6 +17,8 @@ public class EvolutionUnit : MonoBehaviour {
 	public GameObject Btn;
 	public GameObject Btn_Random;
 	IEnumerator coroutineCard = null;
+	// Counts GenCard calls, so that only the latest one goes on to build the list.
+	int lastGenCard;
 	int enchantValue;
 	private int buttonPush = 1;
 	RowCard rcmtl = null;
@@ -135,6 +137,7 @@ public class EvolutionUnit : MonoBehaviour {
 	{
 		// Each yield waits one frame, so the old rows are destroyed and the table is rebuilt over
 		// several frames instead of in one.
+		int call = ++lastGenCard;
 		yield return 0;
 		gradecard = FindAll_grade(grade);
 		int count = Tablecard.transform.childCount;
@@ -145,6 +148,8 @@ public class EvolutionUnit : MonoBehaviour {
 			StopCoroutine(coroutineCard);
 		
 		yield return 0;
+		if (call != lastGenCard)
+			yield break;
 		// Destroy takes effect at the end of the frame, so the child count read before the loop
 		// stays valid while iterating.
 		for(int i = 0; i < count; ++i)
@@ -153,6 +158,8 @@ public class EvolutionUnit : MonoBehaviour {
 		}
 		
 		yield return 0;
+		if (call != lastGenCard)
+			yield break;
 		ScrollBar.GetComponent<UIScrollBar>().value = 0;
 		CreateCardcount = 0;
 		SelectCard = false;

@@ -460,7 +460,8 @@ public class Graderesult : MonoBehaviour {
             nowpoint = totalpoint;
         }
         count.GetComponent<UILabel>().text = nowpoint+" / "+ totalpoint;
-        StartCoroutine(PointNext(1f));
+        pointnext = PointNext(1f);
+        StartCoroutine(pointnext);
 
         OpenGrade = RankDisplay();
         StartCoroutine(OpenGrade);

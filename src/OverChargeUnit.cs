@@ -15,6 +15,8 @@ public class OverChargeUnit : MonoBehaviour
     public GameObject Btn;
     public int CardCount;
     private System.Collections.IEnumerator coroutineCard;
+    // Counts GenCard calls, so that only the latest one goes on to build the list.
+    int lastGenCard;
     private int Valuedata;
     private RowCard rcmtl;
     private RowCard rcdata;
@@ -231,11 +233,13 @@ public class OverChargeUnit : MonoBehaviour
 
     public void CardGen(int gen)
     {
+        SelectCardgr = gen;
         StartCoroutine(GenCard(gen));
     }
 
     private System.Collections.IEnumerator GenCard(int grade)
     {
+        int call = ++lastGenCard;
         yield return null;
         CardCount = 0;
         gradecard = FindAll_grade(grade);
@@ -246,6 +250,8 @@ public class OverChargeUnit : MonoBehaviour
             StopCoroutine(coroutineCard);
         }
         yield return null;
+        if (call != lastGenCard)
+            yield break;
 
         for (var i = 0; i < count; i++)
         {
@@ -253,6 +259,8 @@ public class OverChargeUnit : MonoBehaviour
         }
 
         yield return null;
+        if (call != lastGenCard)
+            yield break;
 
         ScrollBar.GetComponent<UIScrollBar>().value = 0;
 
@@ -299,8 +307,8 @@ public class OverChargeUnit : MonoBehaviour
                     if (CardCount >= maxcard)
                     {
                         CardCount = maxcard;
-                        mtlCount.GetComponent<UILabel>().text = CardCount + "/" + maxcard;
                     }
+                    mtlCount.GetComponent<UILabel>().text = CardCount + "/" + maxcard;
                 }
                 else
                 {
@@ -375,7 +383,7 @@ public class OverChargeUnit : MonoBehaviour
                     x => x.id == rcdata.id);
 
             CardCount = 0;
-            gradecard = FindAll_grade(6);
+            gradecard = FindAll_grade(SelectCardgr);
 
             for (var i = 0; i < Tablecard.transform.childCount; i++)
             {

@@ -8,6 +8,8 @@ public class OverTrainingUnit : MonoBehaviour {
 	private int Success_Score = 100;
 	public GameObject Tablecard,GradeLabel,Left,Right,popuplist,unitmain,Btn;
 	private IEnumerator coroutineCard = null;
+	// Counts GenCard calls, so that only the latest one goes on to build the list.
+	int lastGenCard;
 	
 	static public List<RowCard> gradecard = new List<RowCard>(256);
 	private RowCard rcmtl = null;
@@ -152,6 +154,7 @@ public class OverTrainingUnit : MonoBehaviour {
 	{
 		// The frame waits let the previous list's coroutine and objects settle before they are
 		// stopped and destroyed.
+		int call = ++lastGenCard;
 		yield return null;
 		gradecard = FindAll_grade(grade); //grade는 카드 등급
 		var count = Tablecard.transform.childCount;
@@ -162,6 +165,8 @@ public class OverTrainingUnit : MonoBehaviour {
 			StopCoroutine(coroutineCard);
 
 		yield return null;
+		if (call != lastGenCard)
+			yield break;
 		// The count is read before any Destroy call. Destroy takes effect at the end of the frame,
 		// so the child indices stay valid during this loop.
 		for(int i = 0; i < count; i++)
@@ -169,6 +174,8 @@ public class OverTrainingUnit : MonoBehaviour {
 			Destroy(Tablecard.transform.GetChild(i).gameObject); //생성해놨던 카드들 삭제
 		}
 		yield return null;	
+		if (call != lastGenCard)
+			yield break;
 		ScrollBar.GetComponent<UIScrollBar>().value = 0;		
 		// CreateCard reads this field as its position in gradecard, so it must be back at 0 before
 		// the chain restarts.
@@ -239,9 +246,9 @@ public class OverTrainingUnit : MonoBehaviour {
 						{
 							obj.transform.FindChild("Star"+i).gameObject.SetActive(true);
 						}
-						// This auto-selects only when the unit's own card is the first entry.
+						// This auto-selects when the unit's own card is the first card shown.
 						// Otherwise the first shown card was already selected in the branch above.
-						if(CreateCardcount == 0){
+						if(SelectCard == false){
 							SelectCard = true;
 							obj.GetComponent<Cardinfo>().SelectMat();
 						}

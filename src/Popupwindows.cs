@@ -164,9 +164,8 @@ public class Popupwindows : MonoBehaviour {
 			EnchantValue.GetComponent<UILabel>().text = "x" + rr.count.ToString(); //유물강화석 개수 표시
 			Name.GetComponent<UILabel>().text = GameObject.Find("GameRoot").GetComponent<relicmgr>().GetRelicData((int)rr.relic_index).name; //유물 이름
 			Level.GetComponent<UILabel>().text = "Lv " + rr.enchant.ToString(); //유물 강화 단계			
-			// The label shows the price just paid, not the price of the next level.
-			GemValue.GetComponent<UILabel>().text = price.ToString();
-			Raito.GetComponent<UILabel>().text = rv.GetRowList().Find(x=>x.level == (int)rr.enchant).fail.ToString() + "%";
+			GemValue.GetComponent<UILabel>().text = rv.GetRowList().Find(x=>x.level == (int)rr.enchant).price.ToString(); //보석 필요량
+			Raito.GetComponent<UILabel>().text = rv.GetRowList().Find(x=>x.level == (int)rr.enchant).fixfail.ToString() + "%";
 
 			GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().SaveRelic();
 			GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().SaveUserInfo();

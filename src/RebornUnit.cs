@@ -83,14 +83,14 @@ public class RebornUnit : MonoBehaviour {
 				ResultPopup.SetActive (true);
 			}
 		} else {
-			if(GemCost==0){
-				// The ticket count is decremented inside the label text, so the label shows the
-				// value after the spend.
-				transform.FindChild ("Unitimage/Count").GetComponent<UILabel> ().text = "x" + (ui.Reborn-=1);
-			}
 			// The reset only happens for a card at con 10 or more with Mt set; otherwise no
-			// currency is deducted but the analytics events below still fire.
+			// currency or ticket is deducted but the analytics events below still fire.
 			if (carddata [count2].con >= 10 && carddata [count2].Mt == true) {
+				if(GemCost==0){
+					// The ticket count is decremented inside the label text, so the label shows the
+					// value after the spend.
+					transform.FindChild ("Unitimage/Count").GetComponent<UILabel> ().text = "x" + (ui.Reborn-=1);
+				}
 				GameObject go = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [0]);
 				go.SetActive (true);
 

@@ -151,6 +151,8 @@ public class RelicData : MonoBehaviour {
 
 	public void StartGrade( GameObject text)
 	{
+		// The rows of an earlier choice still being built stop here, so the two don't share i.
+		StopAllCoroutines();
 		i = 0;
 		listcount = 0;
 		Relicpoint = 0;

@@ -57,7 +57,7 @@ public class relicmgr : MonoBehaviour {
 			row.relic_score =System.Convert.ToInt32 (grid[i][3]);
 			row.effect= (grid[i][4]);		
 			row.target = (grid[i][5]);		
-			row.value= (float)System.Convert.ToDouble(grid[i][6]);
+			row.value= (float)System.Convert.ToDouble(grid[i][6], System.Globalization.CultureInfo.InvariantCulture);
 			row.type= (grid[i][7]);
 			row.file = (grid[i][8]);
 		 	row.count=1;	

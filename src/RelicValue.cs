@@ -49,9 +49,9 @@ public class RelicValue : MonoBehaviour {
 		{
 			Row row = new Row ();                // row(인덱스 상수) 오브젝트를 생성 한다.
 			row.level = System.Convert.ToInt32(grid[i][0]);	// grid에서 Row단위로 int(또는 다른 타입으로) 변경 하여 row에 담는다.
-			row.fail = (float)System.Convert.ToDouble(grid[i][1]);		
+			row.fail = (float)System.Convert.ToDouble(grid[i][1], System.Globalization.CultureInfo.InvariantCulture);		
 			row.price = System.Convert.ToInt32(grid[i][2]);
-			row.fixfail = (float)System.Convert.ToDouble(grid[i][3]);
+			row.fixfail = (float)System.Convert.ToDouble(grid[i][3], System.Globalization.CultureInfo.InvariantCulture);
 			rowList.Add (row);                                  //  _row list에 row를 담는다.
 		}
 		isLoaded = true;                                      // 로드 표시, 로드 플래그     

@@ -497,16 +497,16 @@ public class Relic_Point
     }
 
     /// <summary>
-    /// Attack bonuses are never zeroed in this method. The plain "attr:X" row sets the base with =,
-    /// then the "attr:Xup" row adds to it, so this order must hold. If an element has only an up
-    /// row, that amount adds to the element's earlier value.
+    /// Attack bonuses are zeroed first, like the other groups. The plain "attr:X" row sets the base
+    /// with =, then the "attr:Xup" row adds to it, so this order must hold.
     /// </summary>
     private void Init_Atk_up(List<RowRelic> myrelic)
     {
         relicdata = myrelic.FindAll(x => x.effect == "atk_up");
         if (relicdata.Count > 0)
         {
-            // A missing base row leaves the element unchanged rather than reset to 0.
+            atk_up = new Atk_up();
+
             data = relicdata.Find(x => x.target == "attr:fire");
             if (data != null)
                 atk_up.fire = data.value * (int)data.enchant;

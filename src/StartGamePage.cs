@@ -60,12 +60,15 @@ public class StartGamePage : MonoBehaviour {
 		case NetworkReachability.ReachableViaLocalAreaNetwork:
 			WWW www = new WWW(url);
 			yield return www;
+			// A server that doesn't answer is treated as no connection.
+			if (!string.IsNullOrEmpty(www.error))
+				goto case NetworkReachability.NotReachable;
 			// Only the part before the first ':' is kept as the login time; it must parse as an
 			// int later.
 			string[] timedata = www.text.Split(new char[]{':'});
 			logintime = timedata[0];
 			LoadGameState();
-			// Only set after a server reply, so OnClick does nothing while offline.
+			// Only set after a server reply, so OnClick does nothing while offline or on an error.
 			GameStart = true;
 
 			break;

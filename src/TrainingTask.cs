@@ -335,6 +335,8 @@ public class TrainingTask : MonoBehaviour
 	public GameObject MaxTraining;
 
 	public IEnumerator SelectObj;
+	// Counts GenCard calls, so that only the latest one goes on to build the list.
+	int lastGenCard;
 	public GameObject Gemtrainingpopup;
 	int selectindex;
 	public void OpenPopup(GameObject obj)
@@ -701,8 +703,11 @@ public class TrainingTask : MonoBehaviour
 	
 	IEnumerator GenCard(int grade)
 	{		
+		int call = ++lastGenCard;
 		// Waiting one frame lets a caller finish before the list is replaced.
 		yield return null;
+		if (call != lastGenCard)
+			yield break;
 		gradecard = FindAll_grade(grade);
 		
 		int a = Tablecard.transform.childCount;
@@ -710,6 +715,8 @@ public class TrainingTask : MonoBehaviour
 			Destroy (Tablecard.transform.GetChild(i).gameObject);
 		}
 		yield return null;		
+		if (call != lastGenCard)
+			yield break;
 		ScrollBar.GetComponent<UIScrollBar>().value = 0;
 		CreateCardcount = 0;
 		SelectCard = false;

@@ -32,6 +32,8 @@ public class TrainingUnit : MonoBehaviour
     /// </summary>
     public static List<RowCard> gradecard = new List<RowCard>(256);    
     private IEnumerator coroutineCard;
+    // Counts GenCard calls, so that only the latest one goes on to build the list.
+    int lastGenCard;
     private RowCard rcmtl;
     private RowCard rcdata;
     private RowCard befor_rcdata;
@@ -79,10 +81,11 @@ public class TrainingUnit : MonoBehaviour
         Left.transform.FindChild("Unitimage/EGrade").GetComponent<UILabel>().text = "+" + this.rcdata.con;
         Right.transform.FindChild("Unitimage/EGrade").GetComponent<UILabel>().text = "+" + (this.rcdata.con + 1);
 
-        Right.transform.FindChild("Unitimage").gameObject.SetActive(true);
+        // At the +5 cap there is no next level to preview, as after the enchant that reaches it.
+        Right.transform.FindChild("Unitimage").gameObject.SetActive(this.rcdata.con < 5);
 
         transform.FindChild("card_Stuff/Unitimage/Count").GetComponent<UILabel>().text = string.Empty;
-        transform.FindChild("card_next/Label").GetComponent<UILabel>().enabled = false;
+        transform.FindChild("card_next/Label").GetComponent<UILabel>().enabled = this.rcdata.con >= 5;
         // All seven stars are cleared first and then the first gr are lit. A gr above 7 would look
         // up a star that the loops never touch.
         for (int j = 1; j<8;j++)
@@ -300,6 +303,7 @@ public class TrainingUnit : MonoBehaviour
     /// </summary>
     IEnumerator GenCard(int grade)
     {
+        int call = ++lastGenCard;
         yield return null;
         gradecard = (this).FindAll_grade(grade);
         int count = Tablecard.transform.childCount;
@@ -308,12 +312,16 @@ public class TrainingUnit : MonoBehaviour
         if(coroutineCard != null)
             StopCoroutine(coroutineCard);
         yield return null;
+        if (call != lastGenCard)
+            yield break;
         
         for(int i = 0; i < count; ++i)
         {
             Destroy(Tablecard.transform.GetChild(i).gameObject);
         }
         yield return null;
+        if (call != lastGenCard)
+            yield break;
         
         ScrollBar.GetComponent<UIScrollBar>().value = 0;
 

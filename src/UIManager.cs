@@ -83,9 +83,10 @@ public class UIManager : MonoBehaviour {
 		GambleButton [4].GetComponent<UIButton> ().isEnabled = false;
 		GambleButton [5].GetComponent<UIButton> ().isEnabled = false;
 
-		if ((long)GetComponent<gamemgr> ().uidata.Gold > 0) {
-			// Writes 8 to the encrypted ES2 file on every refresh while Gold is positive; ChangeUI
-			// reads this same file.
+		if ((long)GetComponent<gamemgr> ().uidata.Gold > 0 && ES2.Load<int> ("file.es?encrypt=true&encryptiontype=obfuscate&password=PLACEHOLDER_PASSWORD") == 0) {
+			// A player with gold and no tutorial step (0) played before the tutorial, so it is
+			// marked done (8); a new player's steps go on from the battles. ChangeUI reads this
+			// same file.
 			ES2.Save (8, "file.es?encrypt=true&encryptiontype=obfuscate&password=PLACEHOLDER_PASSWORD");
 		}
 

@@ -22,6 +22,8 @@ public class UnitSelect : MonoBehaviour {
 
 
 	IEnumerator coroutineCard;
+	// Counts GenCard calls, so that only the latest one goes on to build the list.
+	int lastGenCard;
 	int CreateCardcount;
 	
 	bool SelectCard;
@@ -139,6 +141,7 @@ public class UnitSelect : MonoBehaviour {
 		{
 			PopupButton.transform.FindChild("Label").GetComponent<UILabel>().text = grade + "Star";
 		}
+		int call = ++lastGenCard;
 		yield return null;
 
 		gradecard = FindAll_grade(grade);
@@ -148,10 +151,14 @@ public class UnitSelect : MonoBehaviour {
 			StopCoroutine (coroutineCard);
 		}
 		yield return null;
+		if (call != lastGenCard)
+			yield break;
 		for (int i = 0; i < childcount; ++i) {
 			Destroy (Tablecard.transform.GetChild (i).gameObject);
 		}
 		yield return null;
+		if (call != lastGenCard)
+			yield break;
 
 
 		ScrollBar.GetComponent<UIScrollBar> ().value = 0;

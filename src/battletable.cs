@@ -56,7 +56,7 @@ public class battledata : MonoBehaviour
 			row.name = local == "Korean" ? grid[i][1] : grid[i][2];
 			row.battle_grade = System.Convert.ToInt32(grid[i][3]);
 			row.gold = System.Convert.ToInt32(grid[i][4]);
-			row.time = (float)System.Convert.ToDouble(grid[i][5]);
+			row.time = (float)System.Convert.ToDouble(grid[i][5], System.Globalization.CultureInfo.InvariantCulture);
 			row.auto = System.Convert.ToInt32(grid[i][6]);
 			row.repeat = System.Convert.ToInt32(grid[i][7]);
 			row.stacked_gold = System.Convert.ToInt64(grid[i][8]);

@@ -153,6 +153,11 @@ public class gamemgr : MonoBehaviour {
 			Time.timeScale = 0;
 			WWW www = new WWW("https://timeserver.example/time_check");
 			yield return www;
+			// Without an answer the login time stays as it was and the game runs on.
+			if (!string.IsNullOrEmpty(www.error)) {
+				Time.timeScale = 1;
+				break;
+			}
 			string[] timedata = www.text.Split(':');
 			root.GetComponent<MasterUnit>().SetLoginTime(Convert.ToInt32(timedata[0]));
 			if(longtime > 6000000000) {
@@ -192,7 +197,8 @@ public class gamemgr : MonoBehaviour {
 			ticketdeltatime = root.GetComponent<MasterUnit>().Getlogindelta() - ObscuredPrefs.GetDouble("endtickettime");
 			if(TicketGetTime - ticketdeltatime < 0) {
 				ticket = (int)(ticketdeltatime / TicketGetTime);
-				uidata.EndTicketTime = root.GetComponent<MasterUnit>().Getlogindelta();
+				// The part of the interval already passed counts toward the next ticket.
+				uidata.EndTicketTime = ObscuredPrefs.GetDouble("endtickettime") + ticket * TicketGetTime;
 				ObscuredPrefs.SetDouble("endtickettime", uidata.EndTicketTime); 
 				uidata.Ticket += ticket;
 				SaveUserInfo();
@@ -490,7 +496,7 @@ public class gamemgr : MonoBehaviour {
 		}
 		List<RowCard> resultGrade = FindAll_grade(grade);
 		
-		float getValue = UnityEngine.Random.value * (resultGrade.Count-1);
+		float getValue = UnityEngine.Random.Range(0, resultGrade.Count);
 		
 		int Index = (int)getValue;
 		
@@ -507,7 +513,7 @@ public class gamemgr : MonoBehaviour {
 		}
 		List<RowCard> resultGrade = FindAll_grade(grade);
 		
-		float getValue = UnityEngine.Random.value * (resultGrade.Count-1);
+		float getValue = UnityEngine.Random.Range(0, resultGrade.Count);
 		
 		int Index = (int)getValue;
 		
@@ -518,7 +524,7 @@ public class gamemgr : MonoBehaviour {
 			repeatcount -= 10;
 			
 			for (int i = 0;i < 10;i++) {
-				float value = UnityEngine.Random.value * (result_6.Count-1);
+				float value = UnityEngine.Random.Range(0, result_6.Count);
 				int Value = (int)value;
 				resultList.Add(result_6[Value]);
 				var TempCard = resultListValue.Find(x => (int)x.id == (int)result_6[Value].id);
@@ -535,7 +541,7 @@ public class gamemgr : MonoBehaviour {
 		else {
 			if (repeatcount > 0 && CalcValue == 0) {
 				for (int i = 0;i < repeatcount;i++) {
-					float value = UnityEngine.Random.value * (result_6.Count-1);
+					float value = UnityEngine.Random.Range(0, result_6.Count);
 					int Value = (int)value;
 					resultList.Add(result_6[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_6[Value].id);
@@ -571,7 +577,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				if (key < (10 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_6.Count-1);
+					float value = UnityEngine.Random.Range(0, result_6.Count);
 					int Value = (int)value;
 					resultList.Add(result_6[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_6[Value].id);
@@ -583,7 +589,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (50 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_5.Count-1);
+					float value = UnityEngine.Random.Range(0, result_5.Count);
 					int Value = (int)value;
 					resultList.Add(result_5[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_5[Value].id);
@@ -595,7 +601,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (150 + gamble4 +gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_4.Count-1);
+					float value = UnityEngine.Random.Range(0, result_4.Count);
 					int Value = (int)value;
 					resultList.Add(result_4[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_4[Value].id);
@@ -608,7 +614,7 @@ public class gamemgr : MonoBehaviour {
 					
 				}
 				else if (key < (300 + gamble3 + gamble4 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_3.Count-1);
+					float value = UnityEngine.Random.Range(0, result_3.Count);
 					int Value = (int)value;
 					resultList.Add(result_3[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_3[Value].id);
@@ -620,7 +626,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (500 + gamble2 + gamble3 + gamble4 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_2.Count-1);
+					float value = UnityEngine.Random.Range(0, result_2.Count);
 					int Value = (int)value;
 					resultList.Add(result_2[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_2[Value].id);
@@ -632,7 +638,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else {
-					float value = UnityEngine.Random.value * (result_1.Count-1);
+					float value = UnityEngine.Random.Range(0, result_1.Count);
 					int Value = (int)value;
 					resultList.Add(result_1[Value]);
 					var TempCard = resultListValue.Find(x => (int)x.id == (int)result_1[Value].id);
@@ -690,9 +696,10 @@ public class gamemgr : MonoBehaviour {
 			}
 			Debug.Log("==================================================================");
 			for (int i = 0;i < numdata;i++) {
-				int key = (int)(UnityEngine.Random.value * 1000);
+				// A compress gamble draws grade 6 only, as RepeatGambleCompress does.
+				int key = compress ? 0 : (int)(UnityEngine.Random.value * 1000);
 				if (key < (10 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_6.Count-1);
+					float value = UnityEngine.Random.Range(0, result_6.Count);
 					int Value = (int)value;
                     // 카드 값 갯수 더하기
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_6[Value].id);
@@ -704,7 +711,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (50 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_5.Count-1);
+					float value = UnityEngine.Random.Range(0, result_5.Count);
 					int Value = (int)value;
                     
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_5[Value].id);
@@ -716,7 +723,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (150 + gamble4 +gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_4.Count-1);
+					float value = UnityEngine.Random.Range(0, result_4.Count);
 					int Value = (int)value;
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_4[Value].id);
 					if (TempCard != null) {
@@ -727,7 +734,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else if (key < (300 + gamble3 + gamble4 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_3.Count-1);
+					float value = UnityEngine.Random.Range(0, result_3.Count);
 					int Value = (int)value;
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_3[Value].id);
 					if (TempCard != null) {
@@ -739,7 +746,7 @@ public class gamemgr : MonoBehaviour {
 
 				}
 				else if (key < (500 + gamble2 + gamble3 + gamble4 + gamble5 + gamble6)) {
-					float value = UnityEngine.Random.value * (result_2.Count-1);
+					float value = UnityEngine.Random.Range(0, result_2.Count);
 					int Value = (int)value;
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_2[Value].id);
 					if (TempCard != null) {
@@ -750,7 +757,7 @@ public class gamemgr : MonoBehaviour {
 					}
 				}
 				else {
-					float value = UnityEngine.Random.value * (result_1.Count-1);
+					float value = UnityEngine.Random.Range(0, result_1.Count);
 					int Value = (int)value;
 					var TempCard = resultListValue.Find(x => (int)x.id ==  (int)result_1[Value].id);
 					if (TempCard != null) {
@@ -780,6 +787,7 @@ public class gamemgr : MonoBehaviour {
 					ResultItemView.GetComponent<ResultFinal>().SetResultUI(false);
 					UnitUI.GetComponent<UnitSelect>().reflash = true;
 					StartCoroutine(CompressResult());
+					CalcDataType = false;
 				} 
 				else {
 					StartCoroutine(ResultItem());
@@ -928,7 +936,7 @@ public class gamemgr : MonoBehaviour {
 	// Rank process
 	IEnumerator RankProcess(int ranking) {
 		yield return null;
-		string result = "SSS++";
+		string result = "SSS";
 		int ResultPoint = (int)((float)(gachapoint / GambleCount));
 		List<int> point = new List<int>();
 		point.Add(0);
@@ -941,7 +949,8 @@ public class gamemgr : MonoBehaviour {
 		point.Add(500);
 		point.Add(700);
 		point.Add(1024);
-		int TargetNum = 0;
+		// 1024 or more finds no higher step: the last one counts, so the rank is SSS++.
+		int TargetNum = 9;
 		for (int i = 0;i < 10;i++) {
 			if (point[i] > ResultPoint) {
 				TargetNum = i;
@@ -1033,7 +1042,7 @@ public class gamemgr : MonoBehaviour {
 	{
 		List<RowRelic> databaseGrade = GetComponent<relicmgr>().GetRowList();
 		List<RowRelic> rrData = databaseGrade.FindAll(x => (int)x.relic_grade == grade);
-		float value = (UnityEngine.Random.value * (rrData.Count-1));
+		float value = UnityEngine.Random.Range(0, rrData.Count);
 		int Value = (int)value;
 		RowRelic tttemp = databaseGrade.Find(x => (int)x.relic_index == (int)rrData[Value].relic_index);
 		

@@ -74,6 +74,8 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static float value { get { return (float)rng.NextDouble(); } }
+		/// <summary>An int from min up to, not including, max.</summary>
+		public static int Range(int min, int max) { return rng.Next(min, max); }
 	}
 
 	public static class Mathf

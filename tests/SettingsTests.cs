@@ -111,8 +111,17 @@ public class SettingsTests
 		run.Frames(2);
 		Assert.True(run.Obj("GameRoot/RootScale/Battle/Battle/TutorialTouch").activeSelf);
 
-		run.Call("GameRoot/RootScale/Battle/Battle/Scroll/Tabledata/BattleItem_01", "BattleInfo", "Startprogress");
-		run.Frames(50 * 4);
+		for (int step = 5; step <= 7; step++)
+		{
+			run.Call("GameRoot/RootScale/Battle/Battle/Scroll/Tabledata/BattleItem_01", "BattleInfo", "Startprogress");
+			run.Frames(50 * 4);
+			Assert.Equal(step, run.TutorialStep);
+		}
+		Assert.True(run.Obj("GameRoot/RootScale/Battle/Battle/TutorialTouch").activeSelf);
+
+		run.Mgr.gddata.Total_Cumulative_Gold = 4000;
+		run.Frames(2);
+		run.Call("GameRoot/RootScale/Battle/Battle/zButton", "BattleSlotAdd", "BattleAdd");
 		Assert.Equal(8, run.TutorialStep);
 		run.Frames(2);
 		Assert.False(run.Obj("GameRoot/RootScale/Battle/Battle/TutorialTouch").activeSelf);
