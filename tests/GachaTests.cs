@@ -105,6 +105,7 @@ public class GachaTests
 		Assert.Equal(2, (int)run.Mgr.uidata.pickgrade);
 		Assert.True(run.MyCard(1002).count > 0);
 		Assert.Equal("water", (string)run.MyCard(1002).att);
+		Assert.True(run.MyCard(1007).count > 0);
 		Assert.Equal(1000, run.Mgr.GetMyCard().Sum(c => (int)c.count) - 1);
 	}
 }

@@ -25,10 +25,12 @@ public class RelicTests
 		Assert.Equal("x3", run.Label(Relic + "/Scroll/Table/RelicItem_100/Sprite/Count"));
 		Assert.Equal("50", run.Label(Relic + "/RelicPoint"));
 
-		run.Call(Relic, "RelicData", "StartGrade", Relic + "/Grades/2");
+		run.Call(Relic, "RelicData", "StartGrade", Relic + "/Grades/0");
+		run.Frames(1);
+		run.Call(Relic, "RelicData", "StartGrade", Relic + "/Grades/1");
 		run.Frames(10);
 		Assert.Equal(1, run.Obj(Relic + "/Scroll/Table").transform.childCount);
-		Assert.Equal("40", run.Label(Relic + "/RelicPoint"));
+		Assert.Equal("10", run.Label(Relic + "/RelicPoint"));
 	}
 
 	[Fact]
@@ -49,6 +51,8 @@ public class RelicTests
 		Assert.Equal(1, (int)hourglass.count);
 		Assert.Equal(3, (int)hourglass.enchant);
 		Assert.Equal(0, (int)run.Mgr.uidata.Gem);
+		Assert.Equal("89.6%", run.Label(Popup + "/Window/Raito"));
+		Assert.Equal("30", run.Label(Popup + "/Window/GemValue"));
 		Assert.Contains("\"enchant\":3", ES2.Load<string>("myrelic.txt?tag=myrelic"));
 
 		run.Call(Popup, "Popupwindows", "Enchant");

@@ -21,6 +21,29 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TimeServerErrorShowsTheErrorAndTheTapStartsNothing()
+	{
+		var run = new GameRun();
+		WWW.ServerBase = GameRun.Server.Url + "down/";
+		run.Frames(250);
+		Assert.True(run.Obj("StartGame/ErrorPopup_en").activeSelf);
+
+		run.Call("StartGame", "StartGamePage", "OnClick");
+		run.Frames(50);
+		Assert.Null(Engine.FindAny("GameRoot"));
+	}
+
+	[Fact]
+	public void ResumeWithTheTimeServerDownKeepsTheGameRunning()
+	{
+		var run = new GameRun().ToMain();
+		WWW.ServerBase = GameRun.Server.Url + "down/";
+		System.Threading.Thread.Sleep(1100);
+		run.Frames(5);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void ReturningPlayerGoesStraightToTheMainScreenWithTheSavedData()
 	{
 		var first = new GameRun().ToMain();

@@ -28,6 +28,22 @@ public class UpgradeTests
 	}
 
 	[Fact]
+	public void MaterialListShowsOnlyTheLastGradeChosen()
+	{
+		const string screen = "GameRoot/RootScale/Training";
+		var run = Open(new[] { GameRun.Card(2001, mastered: true), GameRun.Card(1002, count: 3), GameRun.Card(1003, count: 3), GameRun.Card(2002, count: 2) }, 2001, "Training");
+		run.Call(screen, "TrainingUnit", "CardGenLabel", screen + "/GradePopup/Grades/1Star");
+		run.Frames(1);
+		run.Call(screen, "TrainingUnit", "CardGenLabel", screen + "/GradePopup/Grades/2Star");
+		run.Frames(30);
+
+		Transform list = run.Obj(screen + "/Scroll/Tablecard").transform;
+		Assert.Equal(1, list.childCount);
+		Assert.Equal(2002, (int)list.GetChild(0).GetComponent<Cardinfo>().rc.id);
+		Assert.Equal("100%", run.Label(screen + "/info/Success"));
+	}
+
+	[Fact]
 	public void EnchantWithoutEnoughGoldShowsThePopupAndChangesNothing()
 	{
 		var run = Open(new[] { GameRun.Card(1001, mastered: true), GameRun.Card(1002, count: 3) }, 1001, "Training", gold: 100);
@@ -70,14 +86,23 @@ public class UpgradeTests
 	[Fact]
 	public void LimitBreakUsesSpareCopiesToRaiseTheMaxLevel()
 	{
-		var run = Open(new[] { GameRun.Card(7001, con: 10, mastered: true), GameRun.Card(6001, count: 3) }, 7001, "OverCharge");
-		Assert.Equal("1/1", run.Label("GameRoot/RootScale/OverCharge/MtlCount"));
-		run.Call("GameRoot/RootScale/OverCharge", "OverChargeUnit", "Enchant");
+		const string screen = "GameRoot/RootScale/OverCharge";
+		var run = Open(new[] { GameRun.Card(7001, con: 10, mastered: true), GameRun.Card(6001, count: 3), GameRun.Card(5001, count: 3) }, 7001, "OverCharge");
+		Assert.Equal("1/1", run.Label(screen + "/MtlCount"));
+		run.Call(screen, "OverChargeUnit", "Enchant");
 		run.Frames(200);
 
 		Assert.Equal(31, (int)run.MyCard(7001).Mlv);
 		Assert.Equal(2, (int)run.MyCard(6001).count);
 		Assert.Equal(100000000 - 10000000, (long)run.Mgr.uidata.Gold);
+
+		run.Call(screen, "OverChargeUnit", "CardGenLabel", screen + "/GradePopup/Grades/5Star");
+		run.Frames(20);
+		Assert.Equal("2/2", run.Label(screen + "/MtlCount"));
+		run.Call(screen, "OverChargeUnit", "Enchant");
+		run.Frames(200);
+		Assert.Equal(32, (int)run.MyCard(7001).Mlv);
+		Assert.Equal(1, (int)run.MyCard(5001).count);
 	}
 
 	[Fact]
@@ -100,5 +125,22 @@ public class UpgradeTests
 
 		Assert.NotNull(run.MyCard(1001));
 		Assert.Equal(0, (int)run.Mgr.uidata.Reborn);
+	}
+
+	[Fact]
+	public void AwakenAndRebirthKeepTheirItemForACardBelowPlusTen()
+	{
+		var run = Open(new[] { GameRun.Card(6001, con: 5, mastered: true) }, 6001, "Awaken", awaken: 1, reborn: 1);
+		run.Call("GameRoot/RootScale/Awaken", "AwakenUnit", "Enchant");
+		run.Frames(100);
+		run.Call("GameRoot", "UIManager", "ChangeUI", "GameRoot/RootScale/Reborn");
+		run.Frames(20);
+		run.Call("GameRoot/RootScale/Reborn", "RebornUnit", "Enchant");
+		run.Frames(100);
+
+		Assert.Null(run.MyCard(7001));
+		Assert.Null(run.MyCard(1001));
+		Assert.Equal(1, (int)run.Mgr.uidata.Awaken);
+		Assert.Equal(1, (int)run.Mgr.uidata.Reborn);
 	}
 }
