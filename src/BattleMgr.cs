@@ -380,7 +380,7 @@ public class BattleMgr : MonoBehaviour {
 
 		// Collected gold is added and then every store is saved, so the reward and the new stamps
 		// are kept together.
-		u.Gold += (int)totalStackGold;
+		u.Gold += totalStackGold;
 
 		GetComponent<gamemgr>().SaveUserInfo();
 		GetComponent<gamemgr>().SaveGoldInfo();
@@ -462,7 +462,7 @@ public class BattleMgr : MonoBehaviour {
 									if(stepvalue == 4 || stepvalue == 5 || stepvalue == 6){
 										stepvalue++;
 										ES2.Save(stepvalue, "file.es?encrypt=true&encryptiontype=obfuscate&password=CHANGE_ME");
-										GameObject eff2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[14]) as GameObject;
+										GameObject eff2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[14]);
 										eff2.SetActive(true);
 										eff2.name = "Eff";
 										eff2.AddComponent<DeleteDelay>();
@@ -470,7 +470,7 @@ public class BattleMgr : MonoBehaviour {
 										eff2.transform.localPosition = new Vector3(256,0,0);
 										eff2.transform.localScale = new Vector3(1,1,1);
 									}else{
-										GameObject eff = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[8]) as GameObject;
+										GameObject eff = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[8]);
 										eff.SetActive(true);
 										eff.name = "Eff";
 										eff.AddComponent<DeleteDelay>();

@@ -75,7 +75,7 @@ public class BossBattle : MonoBehaviour {
 								Destroy (GameObject.Find ("Card_R"));
 						}
 
-						GameObject Card_LObj = (GameObject)Instantiate (RootCard [0]);
+						GameObject Card_LObj = Instantiate (RootCard [0]);
 						Card_LObj.name = "Card_L";
 						Card_LObj.SetActive (true);
 						Card_LObj.transform.parent = RootCard [0].transform.parent;
@@ -83,7 +83,7 @@ public class BossBattle : MonoBehaviour {
 						Card_LObj.transform.localScale = new Vector3 (0.45f, 0.45f, 1);
 						CardUint [0] = Card_LObj.transform.FindChild ("Card_Root/card_1").gameObject;
 
-						GameObject Card_CObj = (GameObject)Instantiate (RootCard [1]);
+						GameObject Card_CObj = Instantiate (RootCard [1]);
 						Card_CObj.name = "Card_C";
 						Card_CObj.SetActive (true);
 						Card_CObj.transform.parent = RootCard [1].transform.parent;
@@ -91,7 +91,7 @@ public class BossBattle : MonoBehaviour {
 						Card_CObj.transform.localScale = new Vector3 (0.45f, 0.45f, 1);
 						CardUint [1] = Card_CObj.transform.FindChild ("Card_Root/card_2").gameObject;
 		
-						GameObject Card_RObj = (GameObject)Instantiate (RootCard [2]);
+						GameObject Card_RObj = Instantiate (RootCard [2]);
 						Card_RObj.name = "Card_R";
 						Card_RObj.SetActive (true);
 						Card_RObj.transform.parent = RootCard [2].transform.parent;
@@ -266,7 +266,7 @@ public class BossBattle : MonoBehaviour {
 		// and time = 1.5 gives 300.
 		int realdmg = (int)(d * time);
 		BossHp -= realdmg;
-		GameObject DmgTextObj = (GameObject)Instantiate(DmgText);
+		GameObject DmgTextObj = Instantiate(DmgText);
 		DmgTextObj.name = "DmgText";
 		DmgTextObj.SetActive(true);
 		DmgTextObj.transform.parent = DmgText.transform.parent;
@@ -346,7 +346,7 @@ public class BossBattle : MonoBehaviour {
 	IEnumerator BattleStart()
 	{
 		StartCoroutine(TextView ());
-		GameObject starteffect = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [4]);
+		GameObject starteffect = Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [4]);
 		starteffect.SetActive (true);
 		yield return new WaitForSeconds (0.2f);
 		// The three cards start 0.2 s, 0.9 s and 2.1 s after the battle begins, so their attacks
@@ -419,7 +419,7 @@ public class BossBattle : MonoBehaviour {
 	IEnumerator Gamedefeat()
 	{
 		yield return new WaitForSeconds (2.0f);
-		GameObject starteffect = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [6]);
+		GameObject starteffect = Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [6]);
 		starteffect.SetActive (true);
 		BossImage.transform.position = FixPos;
 		List<RowCard> cddata = new List<RowCard>();
@@ -563,7 +563,7 @@ public class BossBattle : MonoBehaviour {
 		AnalyticsResult analyticsResult1 = Analytics.CustomEvent (tag1, data1);
 		Debug.Log ("Unity Analytics : " + analyticsResult1);
 
-		GameObject starteffect = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [5]);
+		GameObject starteffect = Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [5]);
 				starteffect.SetActive (true);
 				yield return new WaitForSeconds (1.0f);
 		if (grade > 0) {

@@ -102,7 +102,7 @@ public class EncItem : MonoBehaviour
 
                 // effect[7] is a shared celebration effect. DeleteDelay destroys the copy after 2
                 // seconds.
-                GameObject g = (GameObject)Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]);
+                GameObject g = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]);
                 g.SetActive(true);
                 g.AddComponent<DeleteDelay>().time = 2f;
                 g.transform.position = transform.FindChild("Button/Getgem").transform.position;
@@ -213,7 +213,7 @@ public class EncLastItem : MonoBehaviour
 
             GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().SaveRelic();
             
-            GameObject g = (GameObject)Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]);
+            GameObject g = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]);
             g.SetActive(true);
             g.AddComponent<DeleteDelay>().time = 2f;
             g.transform.position = transform.FindChild("Button").transform.position;

@@ -232,10 +232,10 @@ public class EvolutionUnit : MonoBehaviour {
 			uitmp.Gold -= enchantValue * 3;
 			GameObject.FindGameObjectWithTag( "GameRoot" ).GetComponent<gamemgr>().SaveUserInfo();
 			
-			GameObject obj = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[0]) as GameObject;
+			GameObject obj = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[0]);
 			obj.SetActive(true);
 			yield return new WaitForSeconds(0.5f);
-			GameObject objdel2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[9]) as GameObject;
+			GameObject objdel2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[9]);
 			objdel2.SetActive(true);
 			
 			if(carddata[count].count > 0)
@@ -287,7 +287,7 @@ public class EvolutionUnit : MonoBehaviour {
 			GameObject.FindGameObjectWithTag( "GameRoot" ).GetComponent<gamemgr>().SaveCard();
 			
 			yield return new WaitForSeconds(1.0f);
-			GameObject objdel = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[2]) as GameObject;
+			GameObject objdel = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[2]);
 			objdel.SetActive(true);
 			// r holds the next-grade card, owned before or just added.
 			Right.transform.FindChild("Unitimage").GetComponent<UITexture>().mainTexture = Resources.Load("Unit/" + r.file) as Texture2D;
@@ -337,10 +337,10 @@ public class EvolutionUnit : MonoBehaviour {
 			uitmp.Gold -= enchantValue;
 			GameObject.FindGameObjectWithTag( "GameRoot" ).GetComponent<gamemgr>().SaveUserInfo();
 			
-			GameObject objdel1 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[0]) as GameObject;
+			GameObject objdel1 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[0]);
 			objdel1.SetActive(true);
 			yield return new WaitForSeconds(0.5f);
-			GameObject objdel2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[9]) as GameObject;
+			GameObject objdel2 = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[9]);
 			objdel2.SetActive(true);
 			
 			if(carddata[count].count > 0)
@@ -400,7 +400,7 @@ public class EvolutionUnit : MonoBehaviour {
 			GameObject.FindGameObjectWithTag( "GameRoot" ).GetComponent<gamemgr>().SaveCard();
 			
 			yield return new WaitForSeconds(1.0f);
-			GameObject objdel = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[2]) as GameObject;
+			GameObject objdel = Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[2]);
 			objdel.SetActive(true);
 			Right.transform.FindChild("Unitimage").GetComponent<UITexture>().mainTexture = Resources.Load("Unit/" + inputdata.file) as Texture2D;
 			Right.transform.FindChild("Unitimage/question").gameObject.SetActive(false);

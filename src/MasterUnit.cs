@@ -241,8 +241,8 @@ public class MasterUnit : MonoBehaviour {
                         }
                         else if(logintimestack < selectcard.Start)
                         {
-                            TrTime[j].value = (float)(TrTime[j].deltatime / time);
-                            Progress.GetComponent<UISlider>().value = (float)(TrTime[j].deltatime / time);
+                            TrTime[j].value = TrTime[j].deltatime / time;
+                            Progress.GetComponent<UISlider>().value = TrTime[j].deltatime / time;
                             if (Progress.GetComponent<UISlider>().value >= 1)
                             {
                                 TrTime.Remove(TrTime[j]);

@@ -91,7 +91,7 @@ public class RebornUnit : MonoBehaviour {
 					// value after the spend.
 					transform.FindChild ("Unitimage/Count").GetComponent<UILabel> ().text = "x" + (ui.Reborn-=1);
 				}
-				GameObject go = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [0]);
+				GameObject go = Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [0]);
 				go.SetActive (true);
 
 				if (carddata [count2].count > 0) {
@@ -149,7 +149,7 @@ public class RebornUnit : MonoBehaviour {
 				GameObject.FindGameObjectWithTag ("GameRoot").GetComponent<gamemgr> ().SaveCard ();
 
 				yield return new WaitForSeconds (1);
-				GameObject go2 = (GameObject)Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [2]);
+				GameObject go2 = Instantiate (GameObject.Find ("EffectPos").GetComponent<EffectMgr> ().effect [2]);
 				go2.SetActive (true);
 			}
 

@@ -57,7 +57,7 @@ public class UIManager : MonoBehaviour {
 
 		Application.runInBackground = true;
 		// Keeps running and stops the screen from sleeping while the app is open.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		RefreshUI ();
 	}
 
