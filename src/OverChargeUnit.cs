@@ -96,9 +96,7 @@ public class OverChargeUnit : MonoBehaviour
 
     public void CardGenLabel(GameObject le)
     {
-        var a = le.GetComponent<UILabel>().text;
-
-        Debug.Log(a);
+        Debug.Log(le.GetComponent<UILabel>().text);
 
         switch (le.GetComponent<UILabel>().text)
         {

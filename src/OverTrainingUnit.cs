@@ -108,8 +108,7 @@ public class OverTrainingUnit : MonoBehaviour {
 	/// </summary>
 	public void CardGenLabel(GameObject le)
 	{
-		string s = le.GetComponent<UILabel>().text;
-		Debug.Log (s);
+		Debug.Log (le.GetComponent<UILabel>().text);
 		switch(le.GetComponent<UILabel>().text)
 		{
 		case "1성":

@@ -74,9 +74,9 @@ public class TrainingTask : MonoBehaviour
 					
 					// The remaining seconds are split into hours, minutes and seconds. For
 					// example, 3725 shows as 01:02:05.
-					int h = (int)(TrTime[u].limittime / 3600);
-					int m = (int)(TrTime[u].limittime / 60 - (h * 60));
-					int s = (int)(TrTime[u].limittime - (m * 60) - (h * 3600));
+					int h = TrTime[u].limittime / 3600;
+					int m = TrTime[u].limittime / 60 - (h * 60);
+					int s = TrTime[u].limittime - (m * 60) - (h * 3600);
 					TableTraining.transform.FindChild("TrItem_0" + (u+1) + "/Progress Bar/Time").gameObject.SetActive(true);
 					TableTraining.transform.FindChild("TrItem_0" + (u+1) + "/Progress Bar/Default").gameObject.SetActive(false);
 					
@@ -380,7 +380,7 @@ public class TrainingTask : MonoBehaviour
 		if (ct == null)
 		{
 			int index = System.Convert.ToInt32(g.name.Split('_')[1]);
-			GameObject rewardeffect = GameObject.Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]) as GameObject;
+			GameObject rewardeffect = GameObject.Instantiate(GameObject.Find("EffectPos").GetComponent<EffectMgr>().effect[7]);
 			rewardeffect.SetActive(true);
 			rewardeffect.AddComponent<DeleteDelay>().time = 2f;
 			rewardeffect.transform.position = g.transform.position;
@@ -652,8 +652,7 @@ public class TrainingTask : MonoBehaviour
 	
 	public void CardGenLabel(GameObject le)
 	{
-		string t = le.GetComponent<UILabel>().text;
-		Debug.Log(t);
+		Debug.Log(le.GetComponent<UILabel>().text);
 		// Both the Korean and the English tab labels map to the same grade. Any other text is
 		// ignored.
 		switch (le.GetComponent<UILabel>().text)

@@ -113,20 +113,20 @@ public class TrainingUnit : MonoBehaviour
 
         ScrollBar.GetComponent<UIScrollBar>().value = 0;
 
-        // me ends equal to gr for grades 1 to 7 and stays 0 otherwise, which leaves the popup list
+        // grade ends equal to gr for grades 1 to 7 and stays 0 otherwise, which leaves the popup list
         // empty.
-        int me = 0;
+        int grade = 0;
         // 셀렉트 팝업 리스트 가장 큰거로 초기화해두자        
-        if(this.rcdata.gr == 1) me = 1;
-        if(this.rcdata.gr == 2) me = 2;
-        if(this.rcdata.gr == 3) me = 3;
-        if(this.rcdata.gr == 4) me = 4;
-        if(this.rcdata.gr == 5) me = 5;
-        if(this.rcdata.gr == 6) me = 6;
-        if(this.rcdata.gr == 7) me = 7;
+        if(this.rcdata.gr == 1) grade = 1;
+        if(this.rcdata.gr == 2) grade = 2;
+        if(this.rcdata.gr == 3) grade = 3;
+        if(this.rcdata.gr == 4) grade = 4;
+        if(this.rcdata.gr == 5) grade = 5;
+        if(this.rcdata.gr == 6) grade = 6;
+        if(this.rcdata.gr == 7) grade = 7;
         popuplist.GetComponent<UIPopupList>().items.Clear();
 
-        (this).CardGen(1);
+        CardGen(1);
 
         string Local = ES2.Load<string>("local.txt?tag=local");
         if (Local == "Korean")
@@ -150,21 +150,21 @@ public class TrainingUnit : MonoBehaviour
 
         // Options are added from the unit's grade downward, and only for grades the player owns at
         // least one card of.
-        while (me > 0)
+        while (grade > 0)
         {
-            if (GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().GetMyCard().Find(x => x.gr == me) != null)
+            if (GameObject.FindGameObjectWithTag("GameRoot").GetComponent<gamemgr>().GetMyCard().Find(x => x.gr == grade) != null)
             {
                 Local = ES2.Load<string>("local.txt?tag=local");
                 if (Local == "Korean")
                 {
-                    popuplist.GetComponent<UIPopupList>().items.Add(me + "성");
+                    popuplist.GetComponent<UIPopupList>().items.Add(grade + "성");
                 }
                 if (Local == "English")
                 {
-                    popuplist.GetComponent<UIPopupList>().items.Add(me + "Star");
+                    popuplist.GetComponent<UIPopupList>().items.Add(grade + "Star");
                 }
             }
-            me--;
+            grade--;
         }
 
         // Cost is the base for the grade minus the relic discount percent, truncated. For example,
@@ -214,37 +214,36 @@ public class TrainingUnit : MonoBehaviour
     /// </summary>
     public void CardGenLabel(GameObject le)
     {
-        string asd = le.GetComponent<UILabel>().text;
-        Debug.Log(asd);
+        Debug.Log(le.GetComponent<UILabel>().text);
         switch (le.GetComponent<UILabel>().text)
         {
             case "1성":
             case "1Star":
-                (this).CardGen(1);
+                CardGen(1);
                 break;
             case "2성":
             case "2Star":
-                (this).CardGen(2);
+                CardGen(2);
                 break;
             case "3성":
             case "3Star":
-                (this).CardGen(3);
+                CardGen(3);
                 break;
             case "4성":
             case "4Star":
-                (this).CardGen(4);
+                CardGen(4);
                 break;
             case "5성":
             case "5Star":
-                (this).CardGen(5);
+                CardGen(5);
                 break;
             case "6성":
             case "6Star":
-                (this).CardGen(6);
+                CardGen(6);
                 break;
             case "7성":
             case "7Star":
-                (this).CardGen(7);
+                CardGen(7);
                 break;
         }
     }
@@ -305,7 +304,7 @@ public class TrainingUnit : MonoBehaviour
     {
         int call = ++lastGenCard;
         yield return null;
-        gradecard = (this).FindAll_grade(grade);
+        gradecard = FindAll_grade(grade);
         int count = Tablecard.transform.childCount;
         // The previous chain must be stopped before CreateCardcount is reset, or two chains would
         // advance the same counter.

@@ -76,8 +76,7 @@ public class UnitSelect : MonoBehaviour {
 
 	public void CardGenLabel(GameObject le)
 	{
-		string testlist = le.GetComponent<UILabel> ().text;
-				Debug.Log (testlist);
+		Debug.Log (le.GetComponent<UILabel> ().text);
 		switch (le.GetComponent<UILabel>().text)
 		{
 		case "1성":

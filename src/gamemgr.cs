@@ -806,7 +806,7 @@ public class gamemgr : MonoBehaviour {
 					
 					var ar = Analytics.CustomEvent("gacha", new Dictionary<string, object>
 						{
-							{ "gachaCounts", (int)GambleCount },
+							{ "gachaCounts", GambleCount },
 							{ "1_cards", resultList.FindAll(x=>(int)x.gr==1).Count},
 							{ "2_cards", resultList.FindAll(x=>(int)x.gr==2).Count},
 							{ "3_cards", resultList.FindAll(x=>(int)x.gr==3).Count},
@@ -1259,11 +1259,11 @@ public class gamemgr : MonoBehaviour {
 		List<RowCard> StepList = new List<RowCard>();
 		
 		if (Step * 10 < resultList.Count) {
-			int nn = 10;
+			int count = 10;
 			if (resultList.Count - Step * 10 < 10) {
-				nn = resultList.Count - Step * 10;
+				count = resultList.Count - Step * 10;
 			}
-			for (int i = Step * 10;i < (Step * 10) + nn;i++) {
+			for (int i = Step * 10;i < (Step * 10) + count;i++) {
 				StepList.Add(resultList[i]); 
 			}
 			Step++;
@@ -1283,18 +1283,18 @@ public class gamemgr : MonoBehaviour {
 		RowCard RC = new RowCard();
 		RC.theme = "1";
 		
-		bool bl = false;
+		bool hasHighGrade = false;
 		for (int i = 0;i < resultList.Count/10;i++) {			
-			bl = false;
+			hasHighGrade = false;
 			
 			for (int j = i*10;j < (i*10) + 10;j++) {
 				if ((int)resultList[j].id > 4000) {
-					bl = true;
+					hasHighGrade = true;
 					break;
 				}
 			}
 			
-			if (bl == false) { 
+			if (hasHighGrade == false) { 
 				LowStep++;
 				Step = 0;
 				
