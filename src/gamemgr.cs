@@ -850,22 +850,22 @@ public class gamemgr : MonoBehaviour {
 					}
 
 					if (GambleCount == 10 && urdata.gdata[0].score < gachapoint) {
-						urdata.gdata[0].score = gachapoint = gachapoint;
+						urdata.gdata[0].score = gachapoint;
 					}
 					if (GambleCount == 100 && urdata.gdata[1].score < gachapoint) {
-						urdata.gdata[1].score = gachapoint = gachapoint;
+						urdata.gdata[1].score = gachapoint;
 					}
 					if (GambleCount == 1000 && urdata.gdata[2].score < gachapoint) {
-						urdata.gdata[2].score = gachapoint = gachapoint;
+						urdata.gdata[2].score = gachapoint;
 					}
 					if (GambleCount == 10000 && urdata.gdata[3].score < gachapoint) {
-						urdata.gdata[3].score = gachapoint = gachapoint;
+						urdata.gdata[3].score = gachapoint;
 					}
 					if (GambleCount == 100000 && urdata.gdata[4].score < gachapoint) {
-						urdata.gdata[4].score = gachapoint = gachapoint;
+						urdata.gdata[4].score = gachapoint;
 					}
 					if (GambleCount == 1000000 && urdata.gdata[5].score < gachapoint) {
-						urdata.gdata[5].score = gachapoint = gachapoint;
+						urdata.gdata[5].score = gachapoint;
 					}
 					StartCoroutine(RankProcess(0));
 					if (checkbestrank == true) {
